@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class AddStaticStoreMenu : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+		SharedInfo.storeMenu = GetComponent<MenuListActions>();
+	}
+}

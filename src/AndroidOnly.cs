@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class AndroidOnly : MonoBehaviour {
+
+	void Start () {
+		if (Application.platform != RuntimePlatform.Android) {
+			DestroyObject(gameObject);
+		}
+	}
+}

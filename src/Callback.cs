@@ -1,0 +1,6 @@
+/// <summary>
+/// Generic callback shapes for zero, one or two arguments.
+/// </summary>
+public delegate void Callback();
+public delegate void Callback<T>(T arg1);
+public delegate void Callback<T, U>(T arg1, U arg2);

@@ -1,0 +1,36 @@
+using UnityEngine;
+
+/// <summary>
+/// Fills its Notification with the customization interface's notifications whenever
+/// "customizationNotifies" is raised.
+/// </summary>
+public class CustomizationPopulateNotify : MonoBehaviour 
+{
+    public Notification myNotification;
+
+    void Start()
+    {
+        if (myNotification == null)
+        {
+            myNotification = GetComponent<Notification>();
+        }
+        Messenger.AddListener("customizationNotifies", PopulateNotifies);
+
+    }
+    void OnEnable()
+    {
+        Messenger.AddListener("customizationNotifies", PopulateNotifies);
+    }
+    void OnDisable()
+    {
+        Messenger.RemoveListener("customizationNotifies", PopulateNotifies);
+    }
+
+    void PopulateNotifies()
+    {
+        // Requires levelSettings.customizationInterface, which the interface's Setup assigns.
+        myNotification.myChildren = SharedInfo.levelSettings.customizationInterface.myNotifies.GetArray();
+        myNotification.ParentMe();
+        myNotification.ManualSetNotification();
+    }
+}
