@@ -16,7 +16,8 @@ public class AttackPack
         OBSTACLE = 3,
         AREA = 4,
         UNBROKEN = 5,
-        SLOW = 6
+        SLOW = 6,
+        BLAST = 7
     }
 
     public Vector3 attackerPosition;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Holders;
 
 public class BossFightHealth : MonoBehaviour 
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Holders;
 
 public class ComicMenu : CUMonoBehaviour, UserInterfaceListener {
 	public UserInterfaceItem nextItem;

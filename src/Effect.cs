@@ -12,7 +12,8 @@ public class Effect : CUMonoBehaviour
 		SWORD, GOOMBA, LIFE, DEATH, 
 		SPARKS, COIN, BUMP, SMOKE, WALLJUMP, CANNON_FACING,
 		STOMP_BOMB, OIL_SPILL, JET_SON, SMOKE_SMALL, SPLASH,
-		HIT, SHADOW //20
+		HIT, SHADOW, //20
+		NONE
 	};
 	public EffectType type;
 	

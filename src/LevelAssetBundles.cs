@@ -56,7 +56,7 @@ public class LevelAssetBundles : MonoBehaviour, AssetBundleListener
 	{
 		Debug.Log("AB-Found");
 
-		if(type == AssetBundleLoader.AssetBundleType.AUDIO)
+		if(type == AssetBundleLoader.AssetBundleType.MUSIC)
 		{
 			// wait counts outstanding requests. Update decrements it as each one finishes and
 			// stops polling at zero.

@@ -1,6 +1,5 @@
 using System.Xml.Serialization;
 using UnityEngine;
-using Constants;
 
 /// <summary>
 /// Copies level data to and from a serializable LevelPrimitive.

@@ -44,7 +44,7 @@ public class StatHelperDisplay : MonoBehaviour {
 		if (StatisticTracker.levelType == StatisticTracker.LevelType.TIMETRAIL || StatisticTracker.levelType == StatisticTracker.LevelType.MINIGAME) {
 			elapsedRender.enabled = StatisticTracker.levelType != StatisticTracker.LevelType.MINIGAME;
 			gameCenter.SetActiveRecursively(true);
-		} else if (StatisticTracker.levelType == StatisticTracker.LevelType.START || StatisticTracker.levelType == StatisticTracker.LevelType.REVISIT) {
+		} else if (StatisticTracker.levelType == StatisticTracker.LevelType.GATED || StatisticTracker.levelType == StatisticTracker.LevelType.REVISIT) {
 			elapsedRender.enabled = true;
 			gameCenter.SetActiveRecursively(false);
 		}

@@ -3,4 +3,4 @@
 /// an update.
 /// </summary>
 public enum UpdateLayer {GAME, BACKGROUND, UI};
-public enum UpdateType {FRAME, FIXED, SLOW, LATE};
+public enum UpdateType {CONSTANT, FIXED, SLOW, LATE};

@@ -49,7 +49,7 @@ public class VirtualStore : CUMonoBehaviour, UserInterfaceListener {
 							Messenger.Invoke("purchase:noads");
 						}
 
-						if (purchase[i].myType == RealPurchase.PurchaseType.VIRTUAL_CREDIT || 
+						if (purchase[i].myType == RealPurchase.PurchaseType.CREDITS || 
 						    purchase[i].myType == RealPurchase.PurchaseType.REMOVE_ADS) {
 							VirtualBank.Deposit(purchase[i].virtualCredit * productCount);
 							CALVEVELStoreInterface.ClearProduct(i);
