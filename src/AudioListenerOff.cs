@@ -8,7 +8,7 @@ public class AudioListenerOff : MonoBehaviour {
 		Messenger.AddListener("audio:listener:off",AudioOff);
 	}
 	
-	void onDestroy () {
+	void OnDestroy () {
 		Messenger.RemoveListener("audio:listener:off",AudioOff);
 	}
 	

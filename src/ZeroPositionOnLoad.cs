@@ -5,13 +5,13 @@ public class ZeroPositionOnLoad : MonoBehaviour
 	
 	void Start ()
 	{
-		// Every loadingEnd resets direct children to the parent's origin.
-		Messenger.AddListener("loadingEnd", ZeroPositions);
+		// Every loading:end resets direct children to the parent's origin.
+		Messenger.AddListener("loading:end", ZeroPositions);
 	}
 	
 	void OnDisable ()
 	{
-		Messenger.RemoveListener("loadingEnd", ZeroPositions);
+		Messenger.RemoveListener("loading:end", ZeroPositions);
 	}
 	
 	void ZeroPositions()

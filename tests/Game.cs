@@ -1,0 +1,146 @@
+// Test helper: gives each test a fresh engine and a fresh game state (statics and messenger tables
+// as they were at start), since Unity would start each run in a new player.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class Game : IDisposable
+{
+	static Dictionary<FieldInfo, object> initial;
+
+	/// <summary>Messenger tables are per type argument; these are the ones the scripts use.</summary>
+	static readonly Type[] messengers = {
+		typeof(Messenger), typeof(Messenger<int>), typeof(Messenger<bool>), typeof(Messenger<float>),
+		typeof(Messenger<string>), typeof(Messenger<ComicMenu>), typeof(Messenger<bool, bool>),
+		typeof(Messenger<string, string>), typeof(Messenger<int, MarkSet.MarkLayer>),
+	};
+
+	protected Game()
+	{
+		if (initial == null)
+		{
+			initial = new Dictionary<FieldInfo, object>();
+			List<Type> types = new List<Type>(messengers);
+			types.AddRange(typeof(SharedInfo).Assembly.GetTypes());
+			types.AddRange(typeof(GameCenterBinding).Assembly.GetTypes());
+			foreach (Type t in types)
+			{
+				if (t.IsGenericTypeDefinition)
+					continue;
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+					if (!f.IsLiteral && !f.IsInitOnly)
+						initial[f] = f.GetValue(null);
+			}
+		}
+		Host.Reset();
+		Host.echo = false;
+		foreach (KeyValuePair<FieldInfo, object> pair in initial)
+		{
+			object value = pair.Value;
+			if (value is Array)
+				value = ((Array)value).Clone();
+			else if (value is IDictionary || value is IList)
+				value = Activator.CreateInstance(value.GetType());
+			else if (value != null && !value.GetType().IsValueType && !(value is string) && pair.Key.FieldType.GetConstructor(Type.EmptyTypes) != null && !(value is UnityEngine.Object))
+				value = Activator.CreateInstance(value.GetType());
+			pair.Key.SetValue(null, value);
+		}
+	}
+
+	public void Dispose()
+	{
+		Host.Reset();
+	}
+
+	/// <summary>A GameObject with the components, as a scene would hold it.</summary>
+	protected static GameObject Make(string name, params Type[] components)
+	{
+		GameObject go = new GameObject(name);
+		foreach (Type t in components)
+			go.AddComponent(t);
+		return go;
+	}
+
+	protected static T Add<T>(string name) where T : Component
+	{
+		return new GameObject(name).AddComponent<T>();
+	}
+
+	protected static bool Logged(string line)
+	{
+		return Host.log.Contains(line);
+	}
+
+	/// <summary>
+	/// The fader set: the persistent loader with its camera, listener, transition event, gate and
+	/// the asset-bundle queue it polls.
+	/// </summary>
+	protected static LoadingFader BuildFader()
+	{
+		RomperEvent transition = Add<RomperEvent>("Transition");
+		transition.lifeLength = 1;
+		transition.repeatable = true;
+		transition.updateLayer = UpdateLayer.UI;
+		LoadingTransition gate = Add<LoadingTransition>("Gate");
+		gate.myEvent = transition;
+		Add<GenericAssetBundleLoader>("AssetBundles");
+		GameObject root = new GameObject("FaderRoot");
+		LoadingFader fader = Add<LoadingFader>("Fader");
+		fader.transform.parent = root.transform;
+		fader.menu = 1;
+		fader.shared = 2;
+		fader.loadName = fader.gameObject.AddComponent<TextMesh>();
+		fader.myCamera = fader.gameObject.AddComponent<Camera>();
+		fader.myListener = fader.gameObject.AddComponent<AudioListener>();
+		fader.transition = transition;
+		fader.gate = gate;
+		return fader;
+	}
+
+	/// <summary>A level root: LevelSettings with the update loop, tints and touch input.</summary>
+	protected static LevelSettings BuildLevel(string name, bool gameOn)
+	{
+		LevelSettings level = Add<LevelSettings>(name);
+		level.gameOn = gameOn;
+		level.gameObject.AddComponent<CentralUpdate>().zeroFrameStart = 0;
+		level.gameObject.AddComponent<TintGroupManager>();
+		level.gameObject.AddComponent<HumanInteraction>();
+		return level;
+	}
+
+	/// <summary>Scene 2 is the shared scene (SharedSettings and the player's animation); any other is a bare level root.</summary>
+	protected static void SharedAndLevelScenes(int index)
+	{
+		if (index == 2)
+		{
+			SharedSettings shared = Add<SharedSettings>("Shared");
+			shared.levelLoadWait = new GameObject("Wait").AddComponent<AssetBundleWait>();
+			// The shared player's animation, which a pause freezes; the player itself stays out.
+			GameObject rig = new GameObject("PlayerRig");
+			rig.active = false;
+			shared.playerAnimation = rig.AddComponent<CharacterAnimation>();
+			shared.playerAnimation.anim = rig.AddComponent<Animation>();
+		}
+		else
+			BuildLevel("Level " + index, false);
+	}
+
+	protected static void Touch(TouchPhase phase, float x, float y)
+	{
+		Host.Touches(new Touch(0, phase, new Vector2(x, y), Vector2.zero));
+		Host.Frame(0.05f);
+	}
+
+	/// <summary>Runs frames until the condition holds, at most `limit` of them.</summary>
+	protected static void RunUntil(System.Func<bool> done, int limit, float dt)
+	{
+		for (int i = 0; i < limit && !done(); i++)
+			Host.Frame(dt);
+		Assert.True(done(), "condition not reached in " + limit + " frames");
+	}
+}
