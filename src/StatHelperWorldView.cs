@@ -33,6 +33,6 @@ public class StatHelperWorldView : MonoBehaviour {
 			}
 		}
 
-		Messenger<int>.Invoke("markSwitch", 0);
+		Messenger<int, MarkSet.MarkLayer>.Invoke("markSwitch", 0, MarkSet.MarkLayer.RED);
 	}
 }
