@@ -120,15 +120,15 @@ public class Cannon : LevelDataBehavior {
 		return(data);
 	}
 	public override void CopyData(LevelPrimitive dataIn){
+		data = dataIn as CannonPrimitive;
 		switchTargets = new Transform[data.switchTargets.Length];
 		for(int i=0; i<data.switchTargets.Length; i++){
 			if(switchTargets[i]==null){
 				switchTargets[i] = new GameObject().transform;
-				switchTargets[i].transform.parent = myTransform.parent;
+				switchTargets[i].transform.parent = transform.parent;
 			}
 			switchTargets[i].localPosition = data.switchTargets[i];
 		}
-		data = dataIn as CannonPrimitive;
 		startTarget = new GameObject("startTarget").transform;
 		startTarget.position = data.startTarget;
 	}
@@ -171,6 +171,7 @@ public class Cannon : LevelDataBehavior {
 
 	public void Hit(){
 		mode = CannonMode.HIT;
+		StatisticTracker.HitCannon();
 		if(display != null){
 			display.Play("Hit");
 		}

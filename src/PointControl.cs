@@ -74,7 +74,7 @@ public class PointControl : JumpController
 
     private void OnDisable()
     {
-        Messenger<bool>.AddListener("pause", new Callback<bool>(this.Pause));
+        Messenger<bool>.RemoveListener("pause", new Callback<bool>(this.Pause));
     }
 
     public void Pause(bool pause)
