@@ -11,6 +11,7 @@ public class ActionCameraDummy : MonoBehaviour, ActionCamera
         // Awake runs before any Start, so other scripts can read the shared main camera from their
         // Start.
         SharedInfo.mainCamera = camera;
+        SharedInfo.cameraScrolling = this;
     }
     public void LookDown() { return; }
     public void LookUp() { return; }
