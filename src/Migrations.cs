@@ -40,6 +40,7 @@ public static class Migrations
 			Debug.Log("OldPlayer");
 			
 			Messenger.Invoke("migration:update");
+			Messenger.Invoke("showRetroRewards");
 
 			bool original;			
 			bool.TryParse(PlayerPrefs.GetString("OriginalPurchase"), out original);

@@ -9,6 +9,7 @@ public class OpenLeaderBoard : MonoBehaviour, UserInterfaceListener {
 	}
 	
 	public void Activated(int idx){
+		GameCenterBinding.showLeaderboardWithTimeScopeAndLeaderboard(GameCenterLeaderboardTimeScope.ALL, leaderboardID);
 	}
 	
 	public void Selected(int idx){

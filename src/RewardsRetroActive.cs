@@ -11,6 +11,17 @@ public class RewardsRetroActive : MonoBehaviour
 	public MenuConfirm sorryForBug;
 	public static bool sorry = false;
 
+	void Start()
+	{
+		// An old player is found by the save migration, which then asks for the rewards.
+		Messenger.AddListener("migration:update", UpdateRewards);
+	}
+
+	void OnDestroy()
+	{
+		Messenger.RemoveListener("migration:update", UpdateRewards);
+	}
+
 	public void UpdateRewards()
 	{		
 		int total = 0;

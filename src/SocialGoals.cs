@@ -66,11 +66,49 @@ public static class SocialGoals {
         listener = newListener.AddComponent<LeaderboardListener>();
     }
 
+    /*
+     * LOADLEVEL
+     * 
+     * Asks Game Center for a level's friends' scores, then its leaderboard; the listener stores
+     * each list as it arrives.
+     */
     public static void LoadLevel(int lvl, string leaderboardID) {
+        if (levels[lvl] == null)
+            levels[lvl] = new LevelGoals();
+        leaderboardIDs[lvl] = leaderboardID;
+        listenerLevel = lvl;
+
+        listenerFriends = true;
+        GameCenterBinding.retrieveScores(true, GameCenterLeaderboardTimeScope.ALL, 1, 25, leaderboardID);
+        listenerFriends = false;
+        GameCenterBinding.retrieveScores(false, GameCenterLeaderboardTimeScope.ALL, 1, 25, leaderboardID);
     }
 
+    /*
+     * GETNEXTGOAL
+     * 
+     * The nearest score that beats currentScore, from the friends first and then the
+     * leaderboard; null when nothing loaded beats it.
+     */
     public static GameCenterScore GetNextGoal(int lvl, int currentScore) {
-        return null;
+        if (levels == null || levels[lvl] == null)
+            return null;
+        GameCenterScore goal = NearestBetter(lvl, levels[lvl].friends, currentScore);
+        if (goal == null)
+            goal = NearestBetter(lvl, levels[lvl].leaderboard, currentScore);
+        return goal;
+    }
+
+    static GameCenterScore NearestBetter(int lvl, List<GameCenterScore> scores, int currentScore) {
+        GameCenterScore nearest = null;
+        if (scores == null)
+            return null;
+        foreach (GameCenterScore score in scores) {
+            // Of the scores that beat the current one, keep the one the others beat.
+            if (CompareScores(lvl, score.value, currentScore) && (nearest == null || CompareScores(lvl, nearest.value, score.value)))
+                nearest = score;
+        }
+        return nearest;
     }
     
 

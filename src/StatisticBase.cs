@@ -255,12 +255,10 @@ public class TimeTrials {
 		} return false;
 	}
 
-	/// <summary>
-	/// Only seconds are cleared; saved minutes remain.
-	/// </summary>
 	public void Clear() {
 		for (int i = 0; i < levels; i++) {
 			seconds[i].Clear();
+			minutes[i].Clear();
 		}
 	}
 }

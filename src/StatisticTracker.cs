@@ -214,6 +214,13 @@ public static class StatisticTracker {
 		Messenger.AddListener("qualityCheck", QualityCheck);
 		Messenger.AddListener("focus", GotFocus);
 		Messenger.AddListener("quit", Quit);
+		Messenger.AddListener("clearRecords", ClearRecords);
+		Messenger.AddListener("unlockAll", ForcedUnlock);
+		Messenger<bool>.AddListener("setDebug", SetDebug);
+	}
+	
+	public static void SetDebug(bool debugIn) {
+		debug = debugIn;
 	}
 	
 	private static void InitializeGradesTable() {
@@ -358,7 +365,6 @@ public static class StatisticTracker {
 		playedClock = false;
 		start = false;
 		waitForGrip = true;
-		sessionStreak = 0;
 		if (display != null) {
 			display.TurnOff();
 		}
@@ -367,7 +373,11 @@ public static class StatisticTracker {
 		}	
 	}
 	
+	/// <summary>
+	/// A respawn follows a death, which ends the streak of gates.
+	/// </summary>
 	public static void Respawn() {
+		sessionStreak = 0;
 		if (levelType != LevelType.TIMETRAIL) {
 			Reset();
 		}
@@ -549,8 +559,7 @@ public static class StatisticTracker {
 				return;
 			}
 			complete.elapsedComplete.text = minutes + ":" + RomperString.FloatToSeconds(elapsed);
-			// The total time includes minutes, but the star checks below compare only the leftover
-			// elapsed seconds with par.
+			// The star checks below compare the whole time, minutes included, with par.
 			complete.ElapsedStatus((((float)minutes * 60f) + elapsed) < StatisticTracker.GetGateRecord(StatisticTracker.GetSceneLevel(StatisticTracker.currentLevel),gateIdx).timePar);
 			
 			if (display != null) {
@@ -573,10 +582,11 @@ public static class StatisticTracker {
 			
 			int stars = 1;
 			
-			if (unGrabedCoins == 0 || elapsed < GetGateRecord(GetSceneLevel(currentLevel), gateIdx).timePar) {
+			float totalTime = ((float)minutes * 60f) + elapsed;
+			if (unGrabedCoins == 0 || totalTime < GetGateRecord(GetSceneLevel(currentLevel), gateIdx).timePar) {
 				stars++;
 			}
-			if (elapsed < GetGateRecord(GetSceneLevel(currentLevel), gateIdx).timePar && unGrabedCoins == 0) {
+			if (totalTime < GetGateRecord(GetSceneLevel(currentLevel), gateIdx).timePar && unGrabedCoins == 0) {
 				stars++;
 			}
 			complete.SetStarRating(stars);
@@ -613,9 +623,8 @@ public static class StatisticTracker {
 					if (currentStars < stars) {
 						newRecord = true;
 					} else if (currentStars == stars) {
-						// With equal stars, this compares the gate's total coins, not the coins
-						// collected, against the saved count.
-						if (totalCoins > GetGateRecord(GetSceneLevel(currentLevel), gateIdx).coins.item) {
+						// With equal stars, more coins collected than the saved count is a record.
+						if ((totalCoins - unGrabedCoins) > GetGateRecord(GetSceneLevel(currentLevel), gateIdx).coins.item) {
 							newRecord = true;
 						}
 					}
@@ -630,7 +639,7 @@ public static class StatisticTracker {
 					newRecord = true;
 				}
 				if (newRecord) {
-					SetGateRecord(gateIdx, stars, (((float)minutes * 60f) + elapsed), totalCoins);
+					SetGateRecord(gateIdx, stars, (((float)minutes * 60f) + elapsed), totalCoins - unGrabedCoins);
 				}
 			}
 			Reset();
@@ -666,7 +675,7 @@ public static class StatisticTracker {
 		timeTrialsDisplay.EndTimeTrial( (int)(((float)minutes * 60f) + elapsed), GetTimeTrialRecord(currentTimeTrial), GetTimeTrialRecordFormatted(currentTimeTrial), gatePosition, SocialGoals.GetNextGoal(currentTimeTrial, Mathf.FloorToInt( ((float)minutes * 60f + elapsed) * 100f )));
 		start = false;
 		
-		SharedInfo.sharedSettings.rewards.EndTimeTrial(level, (int)(elapsed+(60*minutes)), timeTrialString[level], newRecord);
+		SharedInfo.sharedSettings.rewards.EndTimeTrial(currentTimeTrial, (int)(elapsed+(60*minutes)), timeTrialString[currentTimeTrial], newRecord);
 		
 		if (newRecord) {
 			// The leaderboard score is in hundredths of a second. For example, 1:05.25 reports
@@ -753,7 +762,7 @@ public static class StatisticTracker {
 		// This needs more than 15 gates in one session, so a streak of exactly 15 does not
 		// qualify.
 		if (sessionStreak > 15) {
-			rewards.RecordReward("achievement.streak.15");
+			rewards.RecordReward("achievement.streak.10");
 		}
 		
 		// The flag is set when the balance reaches exactly 1000 or 5000 coins by single-coin
@@ -818,7 +827,7 @@ public static class StatisticTracker {
 					} else if (levelIn == 9) {
 						rewards.RecordReward("achievement.horatio");
 					} else if (levelIn == 13) {
-						rewards.RecordReward("achievement.esquirebot");
+						rewards.RecordReward("achievement.equirebot");
 					}
 				}
 			}
