@@ -70,7 +70,7 @@ public class AdManager : MonoBehaviour
 		}
 	}
 	
-	void OnDestory()
+	void OnDestroy()
 	{
 		Disable();
 	}

@@ -8,7 +8,7 @@ public class AdManagerHelper : MonoBehaviour {
 		Messenger<int>.AddListener("loading:begin", CustomStart);
 	}
 	
-	void OnDestory () {
+	void OnDestroy () {
 		Messenger.RemoveListener("custombuild", CustomStart);
 		Messenger<int>.RemoveListener("loading:begin", CustomStart);
 	}
