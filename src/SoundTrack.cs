@@ -55,7 +55,7 @@ public class SoundTrack : CUMonoBehaviour {
 		Messenger<bool>.AddListener("audio:music:mute", Mute);
 	}
 
-	void onDestroy() {
+	void OnDestroy() {
 		Messenger<bool>.RemoveListener("audio:music:mute", Mute);
 	}
 	
@@ -115,7 +115,7 @@ public class SoundTrack : CUMonoBehaviour {
 	}
 	
 	public void QueueLoop(int queueMe) {
-		if (queueMe == currentLoop || queueMe != Mathf.Clamp(queueMe,0,loops.Length)) {
+		if (queueMe == currentLoop || queueMe != Mathf.Clamp(queueMe,0,loops.Length - 1)) {
 			return;
 		}
 		queuedLoop = queueMe;
@@ -126,7 +126,7 @@ public class SoundTrack : CUMonoBehaviour {
 	}
 	
 	public void NextLoop() {
-		int myLoop = Mathf.Clamp(currentLoop + 1, 0, loops.Length);
+		int myLoop = Mathf.Clamp(currentLoop + 1, 0, loops.Length - 1);
 		QueueLoop(myLoop);
 	}
 
