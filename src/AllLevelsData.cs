@@ -20,9 +20,17 @@ public class AllLevelsData : MonoBehaviour, LevelData{
 		return packageLevels;
 	}
 	
+	/// <summary>
+	/// Hands each level snapshot to its loader, in the order GetPrimitive made them.
+	/// </summary>
 	public void CopyData(LevelPrimitive dataIn)
 	{
+		AllLevelsPrimitive packageLevels = dataIn as AllLevelsPrimitive;
 		
+		for (int i = 0; i < load.Length; i++)
+		{
+			load[i].CopyData(packageLevels.levels[i]);
+		}
 	}
 
 

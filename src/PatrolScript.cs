@@ -100,7 +100,7 @@ public class PatrolScript : LevelDataBehavior
 			if (patrolPoints[i] == null)
 			{
 				patrolPoints[i] = new GameObject().transform;
-				patrolPoints[i].transform.parent = myTransform.parent;
+				patrolPoints[i].transform.parent = transform.parent;
 			}
 			patrolPoints[i].localPosition = data.patrolPoints[i];
 		}

@@ -42,11 +42,11 @@ public class Piston : LevelDataBehavior
 				// in the same space as the saved values.
 				if(startTarget == null){
 						startTarget = new GameObject().transform;
-						startTarget.transform.parent = myTransform.parent;
+						startTarget.transform.parent = transform.parent;
 				}
 				if(endTarget == null){
 						endTarget = new GameObject().transform;
-						endTarget.transform.parent = myTransform.parent;
+						endTarget.transform.parent = transform.parent;
 				}
 				
 				data = (dataIn as PistonPrimitive);
