@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -39,6 +40,7 @@ public abstract class Game : IDisposable
 		}
 		Host.Reset();
 		Host.echo = false;
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		foreach (KeyValuePair<FieldInfo, object> pair in initial)
 		{
 			object value = pair.Value;
@@ -142,5 +144,61 @@ public abstract class Game : IDisposable
 		for (int i = 0; i < limit && !done(); i++)
 			Host.Frame(dt);
 		Assert.True(done(), "condition not reached in " + limit + " frames");
+	}
+
+	/// <summary>
+	/// "Base": the update loop, the level root and the gating that starts the statistics tracker
+	/// on the first frame. Call inside Host.Build.
+	/// </summary>
+	protected static VerticalGating BuildBase(VerticalGating.GateType gateType, bool gameOn)
+	{
+		Add<CentralUpdate>("Loop").zeroFrameStart = 0;
+		Add<LevelSettings>("Level").gameOn = gameOn;
+		VerticalGating gating = Add<VerticalGating>("Gating");
+		gating.gateType = gateType;
+		return gating;
+	}
+
+	/// <summary>
+	/// The player stand-in: a NinjaController that never wakes, whose isGrip the test toggles.
+	/// </summary>
+	protected static NinjaController PlayerStandIn()
+	{
+		GameObject go = new GameObject("PlayerStandIn");
+		go.active = false;
+		NinjaController player = go.AddComponent<NinjaController>();
+		SharedInfo.mainPlayerController = player;
+		return player;
+	}
+
+	/// <summary>
+	/// The menu input set: the touch input (its update loop is `loop`, or a new one) and a UI
+	/// camera with an active broker. Call inside Host.Build, after the buttons.
+	/// </summary>
+	protected static Camera MenuInput(bool withLoop)
+	{
+		GameObject loop = new GameObject("Input");
+		if (withLoop)
+			loop.AddComponent<CentralUpdate>().zeroFrameStart = 0;
+		loop.AddComponent<HumanInteraction>();
+		Camera cam = Add<Camera>("UICam");
+		cam.gameObject.AddComponent<InterfaceBroker>().isActive = true;
+		return cam;
+	}
+
+	/// <summary>A button: a box collider the broker can hit, with a UserInterfaceTouch.</summary>
+	protected static GameObject Button(string name, Vector3 position)
+	{
+		GameObject go = Make(name, typeof(BoxCollider), typeof(UserInterfaceTouch));
+		go.transform.position = position;
+		return go;
+	}
+
+	/// <summary>A tap on the object's screen point: a touch Began, then Ended, a frame each.</summary>
+	protected static void Tap(Camera cam, Component target)
+	{
+		Vector3 p = cam.WorldToScreenPoint(target.transform.position);
+		Touch(TouchPhase.Began, p.x, p.y);
+		Touch(TouchPhase.Ended, p.x, p.y);
 	}
 }
