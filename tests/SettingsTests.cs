@@ -60,11 +60,11 @@ public class SettingsTests : Game
 		Assert.Equal(5, PlayerPrefs.GetInt("Player-coinTotal"));
 		Assert.Equal(2, PlayerPrefs.GetInt("Player-highestStreak"));
 		Assert.True(Logged("QUIT"));
-		Assert.Equal(1, Host.log.FindAll(l => l == "Application.Quit").Count);
+		Assert.Single(Host.log.FindAll(l => l == "Application.Quit"));
 
 		Host.Key(KeyCode.Escape);
 		Host.Frame(0.05f);
-		Assert.Equal(1, Host.log.FindAll(l => l == "Application.Quit").Count);
+		Assert.Single(Host.log.FindAll(l => l == "Application.Quit"));
 		Host.SetPlatform(RuntimePlatform.Android);
 		Host.Key(KeyCode.Escape);
 		Host.Frame(0.05f);
