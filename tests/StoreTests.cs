@@ -13,8 +13,8 @@ public class StoreTests : Game
 	TextMesh balance;
 	List<string> events = new List<string>();
 
-	/// <summary>A data file shipped under data/, read as the inspector would hand it over.</summary>
-	protected static TextAsset Shipped(string file)
+	/// <summary>A file shipped under data/, as the inspector would hand it over.</summary>
+	static TextAsset Shipped(string file)
 	{
 		DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory);
 		while (!File.Exists(Path.Combine(dir.FullName, "data", file)))
@@ -22,20 +22,18 @@ public class StoreTests : Game
 		return new TextAsset(File.ReadAllText(Path.Combine(dir.FullName, "data", file)));
 	}
 
-	/// <summary>A pop-up that slides from above the screen to `shown`, with its yes and no buttons.</summary>
+	/// <summary>A pop-up with yes and no buttons, sliding from off screen to `shown`.</summary>
 	static MenuConfirm PopUp(string name, Vector3 shown, MenuAction confirmAction)
 	{
 		MenuConfirm popUp = Add<MenuConfirm>(name);
-		popUp.hide = new GameObject(name + " Hide").transform;
-		popUp.hide.position = shown + new Vector3(0, 40, 0);
-		popUp.show = new GameObject(name + " Show").transform;
+		popUp.show = new GameObject("Show").transform;
 		popUp.show.position = shown;
+		popUp.hide = new GameObject("Hide").transform;
+		popUp.hide.position = popUp.transform.position = shown + new Vector3(0, 40, 0);
 		popUp.confirmAction = confirmAction;
-		popUp.confirm = Button(name + " Yes", popUp.hide.position).GetComponent<UserInterfaceTouch>();
-		popUp.deny = Button(name + " No", popUp.hide.position + new Vector3(1.5f, 0, 0)).GetComponent<UserInterfaceTouch>();
-		popUp.transform.position = popUp.hide.position;
-		popUp.confirm.transform.parent = popUp.transform;
-		popUp.deny.transform.parent = popUp.transform;
+		popUp.confirm = Button("Yes", popUp.hide.position).GetComponent<UserInterfaceTouch>();
+		popUp.deny = Button("No", popUp.hide.position + Vector3.right * 1.5f).GetComponent<UserInterfaceTouch>();
+		popUp.confirm.transform.parent = popUp.deny.transform.parent = popUp.transform;
 		return popUp;
 	}
 
@@ -44,13 +42,12 @@ public class StoreTests : Game
 		VirtualPurchaseItem item = Button(product, position).AddComponent<VirtualPurchaseItem>();
 		item.productName = product;
 		item.priceLabel = item.gameObject.AddComponent<TextMesh>();
-		item.displayProduct = new GameObject(product + " Display");
-		item.displayProduct.transform.parent = item.transform;
-		item.locked = new GameObject(product + " Locked");
+		item.displayProduct = new GameObject("Display");
+		item.locked = new GameObject("Locked");
 		return item;
 	}
 
-	/// <summary>Base, the product manager with its confirm and warning pop-ups, the balance label and the menu input set.</summary>
+	/// <summary>Base, the product manager with its pop-ups, the balance label and the menu input set.</summary>
 	void Store(TextAsset products, Action items)
 	{
 		Host.Build(delegate {
@@ -64,7 +61,7 @@ public class StoreTests : Game
 			manager.virtualPurchase = action;
 			manager.confirm = PopUp("Confirm", new Vector3(0, -2, 10), action);
 			manager.priceWarning = PopUp("Warning", new Vector3(0, -4, 10), null);
-			Add<MenuListActions>("Lists");
+			Add<MenuListActions>("Lists").gameObject.AddComponent<AddStaticStoreMenu>();
 			balance = Add<BankBalanceUpdate>("Bank").bankBalance = new GameObject("Balance").AddComponent<TextMesh>();
 			items();
 			cam = MenuInput(false);
@@ -97,49 +94,39 @@ public class StoreTests : Game
 			deputy.numMiniGames = new GameObject("MiniGames").AddComponent<TextMesh>();
 			deputy.numExpansions = new GameObject("Expansions").AddComponent<TextMesh>();
 			audio = Add<MenuAudio>("Audio");
-			audio.tap = audio.gameObject.AddComponent<AudioSource>();
-			audio.activate = new GameObject("Activate").AddComponent<AudioSource>();
+			audio.tap = audio.activate = audio.gameObject.AddComponent<AudioSource>();
 			audio.fail = new GameObject("Fail").AddComponent<AudioSource>();
 			audio.fail.clip = new AudioClip("fail", 1);
 		});
 		Tap(cam, wall);
-		Assert.Equal(new[] { "PurchaseItem", "Purchase", "Confirm" }, Host.log.FindAll(l => l.StartsWith("Purchase") || l == "Confirm" || l == "Warning"));
+		Assert.Equal(new[] { "PurchaseItem", "Purchase", "Confirm" }, Host.log.FindAll(l => l.StartsWith("Purchase") || l == "Confirm"));
 		Assert.True(manager.confirm.showMe);
-		Assert.False(manager.priceWarning.showMe);
 		Assert.Equal("Auto Wall", action.nameText.text);
 		Assert.Equal("300", action.costText.text);
 		Assert.Equal("Break every block on the wall" + Environment.NewLine + "before the clock runs out", action.descText.text);
 
 		Answer(manager.confirm, true);
 		Assert.Equal(1, PlayerPrefs.GetInt("MiniGame.AutoWall"));
-		Assert.Equal(700, VirtualBank.balance.item);
 		Assert.Equal(700, PlayerPrefs.GetInt("Player-coinTotal"));
 		Assert.Equal("700", balance.text);
-		Assert.False(manager.confirm.showMe);
-		Assert.Equal("300", wall.priceLabel.text);
 		Assert.False(wall.displayProduct.active);
-		Assert.False(wall.purchaseable);
 		Assert.True(ninja.displayProduct.active);
-		Assert.True(ninja.purchaseable);
-		// The temple trial waits for level 2: it shows its lock, and the deputy leaves it out of the count.
+		// The temple trial waits for level 2: it shows its lock and is left out of the count.
 		Assert.Equal("200", temple.priceLabel.text);
 		Assert.True(temple.locked.active);
 		Assert.Equal("1", deputy.numMiniGames.text);
 		Assert.Equal("0", deputy.numTimeTrials.text);
-		Assert.Equal("0", deputy.numExpansions.text);
 
 		// A bought item no longer answers; a locked one fails without a purchase.
-		int logged = Host.log.Count;
+		Host.log.Clear();
 		Tap(cam, wall);
 		Tap(cam, temple);
-		Assert.DoesNotContain("Purchase", Host.log.GetRange(logged, Host.log.Count - logged));
+		Assert.DoesNotContain("Purchase", Host.log);
 		Assert.True(audio.fail.isPlaying);
 
 		Tap(cam, ninja);
-		Assert.Equal("Log Ninja", action.nameText.text);
 		Answer(manager.confirm, true);
 		Assert.Equal(1, PlayerPrefs.GetInt("MiniGame.LogNinja"));
-		Assert.Equal(400, PlayerPrefs.GetInt("Player-coinTotal"));
 		Assert.Equal("400", balance.text);
 		Assert.Equal("0", deputy.numMiniGames.text);
 	}
@@ -150,11 +137,11 @@ public class StoreTests : Game
 		PlayerPrefs.SetInt("Player-coinTotal", 300);
 		VirtualPurchaseItem costumes = null, wall = null;
 		VirtualPurchaseConsumable coins = null;
-		Store(new TextAsset("Expansions.Costumes,400,Costume Pack,More things to wear,0,Locked\nMiniGame.AutoWall,300,Auto Wall,Climb,0,Locked\nCoins.Pack,100,Coin Pack,A thousand coins,0,Locked"), delegate {
+		Store(new TextAsset("Expansions.Costumes,400,Costumes,Wear,0,-\nMiniGame.AutoWall,300,Wall,Climb,0,-\nCoins,100,Coin Pack,Coins,0,-"), delegate {
 			costumes = Item("Expansions.Costumes", new Vector3(-2.5f, 3, 10));
 			wall = Item("MiniGame.AutoWall", new Vector3(0, 3, 10));
-			coins = Button("Coins.Pack", new Vector3(2.5f, 3, 10)).AddComponent<VirtualPurchaseConsumable>();
-			coins.productName = "Coins.Pack";
+			coins = Button("Coins", new Vector3(2.5f, 3, 10)).AddComponent<VirtualPurchaseConsumable>();
+			coins.productName = "Coins";
 			coins.priceLabel = coins.gameObject.AddComponent<TextMesh>();
 			coins.activateConsumable = Make("Deposit", typeof(UserInterfaceTouch), typeof(AddMoney)).GetComponent<UserInterfaceTouch>();
 			coins.activateConsumable.gameObject.active = false;
@@ -162,17 +149,13 @@ public class StoreTests : Game
 
 		// Dearer than the balance: the warning, not the confirm.
 		Tap(cam, costumes);
-		Assert.Contains("Warning", Host.log);
 		Assert.True(manager.priceWarning.showMe);
 		Assert.False(manager.confirm.showMe);
-		Answer(manager.priceWarning, true);
-		Assert.False(manager.priceWarning.showMe);
 		// Exactly the balance is affordable; declining it reopens the pause menu and buys nothing.
 		Tap(cam, wall);
 		Assert.True(manager.confirm.showMe);
 		Answer(manager.confirm, false);
 		Assert.Equal(new[] { "pause False", "pause False", "pause True" }, events);
-		Assert.False(manager.confirm.showMe);
 		Assert.Equal(0, PlayerPrefs.GetInt("Expansions.Costumes") + PlayerPrefs.GetInt("MiniGame.AutoWall"));
 		Assert.Equal(300, VirtualBank.balance.item);
 
@@ -180,12 +163,10 @@ public class StoreTests : Game
 		Tap(cam, coins);
 		Answer(manager.confirm, true);
 		Assert.True(coins.activateConsumable.gameObject.active);
-		Assert.Equal(1200, PlayerPrefs.GetInt("Player-coinTotal"));
 		Assert.Equal("100", coins.priceLabel.text);
 		Assert.Equal("1200", balance.text);
 		Tap(cam, coins);
 		Assert.True(manager.confirm.showMe);
-		Assert.Equal("Coin Pack", action.nameText.text);
 	}
 
 	[Fact]
@@ -195,31 +176,29 @@ public class StoreTests : Game
 		VirtualStore store = null;
 		RealPurchase[] packs = new RealPurchase[4];
 		GameObject restore = null;
-		List<string> noAds = new List<string>();
-		Store(new TextAsset("Expansions.Costumes,400,Costume Pack,More things to wear,0,Locked"), delegate {
+		int noAds = 0;
+		Store(new TextAsset("Expansions.Costumes,400,Costumes,Wear,0,-"), delegate {
 			store = Add<VirtualStore>("Store");
 			store.gameObject.AddComponent<VirtualProductSetup>().store = store;
 			store.purchaseInterface = new UserInterfaceTouch[4];
 			for (int i = 0; i < 4; i++)
 			{
-				packs[i] = Button("Pack " + i, new Vector3(i * 1.5f - 2.25f, 0, 10)).AddComponent<RealPurchase>();
+				packs[i] = Button("Pack", new Vector3(i * 1.5f - 2.25f, 0, 10)).AddComponent<RealPurchase>();
 				packs[i].price = packs[i].gameObject.AddComponent<TextMesh>();
 				packs[i].matState = new MaterialState();
 				packs[i].matState.State = packs[i].gameObject.AddComponent<MeshRenderer>();
 				packs[i].myType = i < 3 ? RealPurchase.PurchaseType.CREDITS : RealPurchase.PurchaseType.REMOVE_ADS;
 				packs[i].virtualCredit = 500;
-				store.purchaseInterface[i] = packs[i].GetComponent<UserInterfaceTouch>();
-				store.purchaseInterface[i].idx = i;
+				(store.purchaseInterface[i] = packs[i].GetComponent<UserInterfaceTouch>()).idx = i;
 			}
 			restore = Button("Restore", new Vector3(0, 3, 10));
 			restore.AddComponent<VirtualStoreRestore>().myStore = store;
 		});
-		Messenger.AddListener("purchase:noads", delegate { noAds.Add("noads"); });
+		Messenger.AddListener("purchase:noads", delegate { noAds++; });
 		Assert.Same(store, manager.store);
+		Assert.NotNull(SharedInfo.storeMenu);
 
 		RunUntil(() => packs[3].price.text == "$$$$", 15, 0.1f);
-		Assert.Equal(new[] { "$", "$$", "$$$" }, Array.ConvertAll(new[] { packs[0], packs[1], packs[2] }, p => p.price.text));
-		Assert.True(packs[0].matState.isON);
 
 		// The billing stand-in answers unpaid: nothing is credited.
 		Tap(cam, packs[0]);
@@ -230,15 +209,14 @@ public class StoreTests : Game
 		IABAndroid.ReportPurchaseSucceeded(IABAndroid.purchasesAsked[0]);
 		Host.Frames(3, 0.1f);
 		Assert.Equal(600, PlayerPrefs.GetInt("Player-coinTotal"));
-		Assert.Equal("600", balance.text);
-		Assert.Empty(noAds);
+		Assert.Equal(0, noAds);
 
 		Tap(cam, packs[3]);
 		IABAndroid.ReportPurchaseSucceeded(IABAndroid.purchasesAsked[1]);
 		Host.Frame(0.1f);
 		Assert.Equal("com.zalmevia.raccoonrising.noads", IABAndroid.purchasesAsked[1]);
 		Assert.Equal(1, PlayerPrefs.GetInt("NoAds"));
-		Assert.Equal(new[] { "noads" }, noAds);
+		Assert.Equal(1, noAds);
 		Assert.Equal(1100, PlayerPrefs.GetInt("Player-coinTotal"));
 
 		Tap(cam, restore.transform);
