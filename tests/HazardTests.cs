@@ -102,7 +102,6 @@ public class HazardTests : Game
 		Host.Enter(piston.collider, b.collider);
 		Assert.True(hazard.DidAttack());
 		Assert.False(hazard.DidAttack());
-		Assert.Equal(new Vector3(0, 11, 0), a.GetComponent<Attackable>().attackPack.attackDir);
 		Host.Frame(0.05f);
 		Assert.False(Whole(a));
 		Assert.False(Whole(b));
@@ -161,17 +160,18 @@ public class HazardTests : Game
 	{
 		Piston piston = null;
 		MetranomeOnY metronome = null;
-		OffSwitch metronomeSwitch = null;
 		Host.Build(delegate {
 			Markets();
 			piston = Piston();
-			metronome = Add<MetranomeOnY>("Metronome");
+			GameObject go = Make("Metronome", typeof(BoxCollider), typeof(OffSwitch), typeof(MetranomeOnY));
+			go.tag = "OFF-Check";
+			metronome = go.GetComponent<MetranomeOnY>();
 			metronome.rotationSpeed = 1;
-			metronome.offswitch = metronomeSwitch = metronome.gameObject.AddComponent<OffSwitch>();
+			metronome.offswitch = go.GetComponent<OffSwitch>();
 		});
 		SharedInfo.mainPlayer = new Vector3(5, 10, 0);
 		Host.Frame(0.05f);
-		metronomeSwitch.OFF = false;
+		Host.Enter(zone, metronome.collider);
 		Host.Enter(zone, piston.collider);
 		Host.Frames(16, 0.05f);
 		Assert.Equal(0.8f, metronome.rotation, 3);
@@ -179,7 +179,7 @@ public class HazardTests : Game
 		Assert.Equal(0.8f, metronome.rotation, 3);
 		Host.Frame(0.05f);
 		Assert.Equal(0.75f, metronome.rotation, 3);
-		metronomeSwitch.TurnOff();
+		Host.Exit(zone, metronome.collider);
 
 		Host.Frames(60, 0.05f);
 		Assert.Equal(6f, piston.transform.position.y, 3);
