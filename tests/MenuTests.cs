@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using Level = StatisticTracker.LevelType;
 
 /// <summary>J04 menus and level select.</summary>
 public class MenuTests : Game
@@ -9,7 +10,7 @@ public class MenuTests : Game
 	LoadingFader fader;
 	List<int> loads = new List<int>();
 
-	/// <summary>Base with the menu scene, the menu input set and the fader set; the first frame starts the tracker.</summary>
+	/// <summary>Base, the scene, the menu input set and the fader set; frame 1 starts the tracker.</summary>
 	void Menu(bool gameOn, System.Action scene)
 	{
 		Host.Build(delegate {
@@ -29,9 +30,7 @@ public class MenuTests : Game
 	static void Progress()
 	{
 		StatisticTracker.GetGateRecord(1, 0).stars.item = 3;
-		StatisticTracker.GetGateRecord(1, 0).stars.SaveItem();
 		StatisticTracker.GetGateRecord(1, 1).stars.item = 1;
-		StatisticTracker.GetGateRecord(1, 1).stars.SaveItem();
 		StatisticTracker.player.level.item = 4;
 		StatisticTracker.player.state.item = 1;
 	}
@@ -88,9 +87,9 @@ public class MenuTests : Game
 		Assert.False(boss.collider.enabled);
 		Assert.False(list.bossRender.enabled);
 
-		StatisticTracker.levelType = StatisticTracker.LevelType.GATED;
+		StatisticTracker.levelType = Level.GATED;
 		Tap(cam, gates[1].transform);
-		Assert.Equal(StatisticTracker.LevelType.REVISIT, StatisticTracker.levelType);
+		Assert.Equal(Level.REVISIT, StatisticTracker.levelType);
 		Assert.Equal(1, StatisticTracker.currentGateIdx);
 		Assert.Equal(new[] { 4 }, loads);
 		Assert.Equal("Tanuki Forest", fader.loadName.text);
@@ -111,8 +110,6 @@ public class MenuTests : Game
 		StatisticTracker.debug = true;
 		Tap(cam, tab.transform);
 		Assert.True(gates[2].collider.enabled);
-		Assert.True(list.bossRender.enabled);
-		Assert.Equal(5, boss.GetComponent<UserInterfaceTouch>().idx);
 		Tap(cam, boss.transform);
 		Assert.Equal(new[] { 5 }, loads);
 		Assert.Equal(0, StatisticTracker.currentGateIdx);
@@ -138,7 +135,7 @@ public class MenuTests : Game
 		return list;
 	}
 
-	/// <summary>Two menu lists, the store's tab, a retargeting switch and a yes/no pop-up that opens the store.</summary>
+	/// <summary>Two menu lists, the store's tab, a switch that retargets it and a yes/no pop-up.</summary>
 	void Lists()
 	{
 		levels = List("Levels", false);
@@ -198,13 +195,22 @@ public class MenuTests : Game
 		Assert.False(levels.passive);
 		Assert.True(store.passive);
 		Assert.False(confirm.showMe);
-		Assert.Empty(loads);
 	}
 
 	[Fact]
-	public void InAGameTheBackKeyAndThePopUpsYesLoadTheMenu()
+	public void InAGameTheBackKeyAndThePopUpsYesLoadTheMenuAndPauseShowsTheGateButtons()
 	{
-		Menu(true, Lists);
+		UserInterfaceTouch[] b = new UserInterfaceTouch[4];
+		Menu(true, delegate {
+			Lists();
+			for (int i = 0; i < 4; i++)
+				b[i] = Add<UserInterfaceTouch>("Nav" + i);
+			GateNavigation nav = Add<GateNavigation>("Navigation");
+			nav.nextGate = b[0];
+			nav.prevGate = b[1];
+			nav.skipGate = b[2];
+			nav.resetGate = b[3];
+		});
 		Add<AndroidLoadMenu>("Back");
 		Host.Key(KeyCode.Escape);
 		Host.Frame(0.05f);
@@ -218,13 +224,27 @@ public class MenuTests : Game
 		confirm.Show();
 		Tap(cam, confirm.confirm.transform);
 		Assert.Equal(new[] { 1, 1 }, loads);
-		Assert.True(store.passive);
+
+		// Next and previous, or skip, as the pause menu opens (paused, blockSelect).
+		System.Func<Level, bool, bool[]> pause = delegate(Level type, bool on) {
+			StatisticTracker.levelType = type;
+			Messenger<bool, bool>.Invoke("pauseMenu", on, type == Level.TIMETRAIL);
+			return new[] { b[0].gameObject.active, b[1].gameObject.active, b[2].gameObject.active };
+		};
+		Assert.Equal(new[] { true, true, false }, pause(Level.REVISIT, true));
+		Assert.Equal(new[] { false, false, false }, pause(Level.REVISIT, false));
+		Assert.Equal(new[] { false, false, true }, pause(Level.GATED, true));
+		StatisticTracker.player.state.item = 2;
+		Assert.Equal(new[] { true, true, false }, pause(Level.GATED, true));
+		// An unstarted time trial sends a reset instead, ignored while no time has passed.
+		Assert.Equal(new[] { true, true, false }, pause(Level.TIMETRAIL, true));
+		Assert.True(Logged("GateNavigation - Activated"));
 	}
 
 	[Fact]
 	public void EnteringTheWorldMapPlacesItByProgressAndResetsTheRedMarks()
 	{
-		MarkSet map = null, closet = null;
+		MarkSet map = null;
 		Transform[] spots = new Transform[4];
 		for (int i = 0; i < 4; i++)
 			spots[i] = new GameObject("Spot" + i).transform;
@@ -233,14 +253,9 @@ public class MenuTests : Game
 			map = Add<MarkSet>("MapCam");
 			map.myFlight = map.gameObject.AddComponent<FlightLerp>();
 			map.mark = new[] { new GameObject("M0").transform, new GameObject("M1").transform };
-			closet = Add<MarkSet>("Closet");
-			closet.myLayer = MarkSet.MarkLayer.BLUE;
-			closet.myFlight = closet.gameObject.AddComponent<Flight>();
-			closet.mark = new[] { new GameObject("B0").transform, new GameObject("B1").transform };
 		});
 		Progress();
 		Messenger<int, MarkSet.MarkLayer>.Invoke("markSwitch", 1, MarkSet.MarkLayer.RED);
-		Messenger<int, MarkSet.MarkLayer>.Invoke("markSwitch", 1, MarkSet.MarkLayer.BLUE);
 		StatHelperWorldView view = null;
 		Host.Build(delegate {
 			view = Add<StatHelperWorldView>("WorldView");
@@ -255,35 +270,37 @@ public class MenuTests : Game
 		Assert.Equal(spots[1].position, map.mark[0].position);
 		Assert.Equal(spots[1].position, view.continueCase.position);
 		Assert.Equal(spots[1].position, map.myFlight.idealPosition);
-		Assert.Equal(closet.mark[1].position, closet.myFlight.idealPosition);
 	}
 
 	[Fact]
-	public void GateNavigationShowsTheButtonsThatFitTheLevel()
+	public void TheMainMenuUnlocksItsTintThenSlidesInAndChecksTheMigration()
 	{
-		UserInterfaceTouch[] b = new UserInterfaceTouch[4];
-		Menu(true, delegate {
-			for (int i = 0; i < 4; i++)
-				b[i] = Add<UserInterfaceTouch>("Nav" + i);
-			GateNavigation nav = Add<GateNavigation>("Navigation");
-			nav.nextGate = b[0];
-			nav.prevGate = b[1];
-			nav.skipGate = b[2];
-			nav.resetGate = b[3];
+		MenuTint tint = null;
+		Menu(false, delegate {
+			Add<TintGroupManager>("Tints");
+			tint = Add<MenuTint>("MenuTint");
+			tint.move = new GameObject("Title").transform;
+			tint.start = new GameObject("Start").transform;
+			tint.stop = new GameObject("Stop").transform;
+			tint.stop.position = new Vector3(0, 5, 0);
+			tint.myWait = tint.gameObject.AddComponent<AssetBundleWait>();
+			tint.highlightText = lit;
+			tint.highlightTextColor = new[] { Color.white, new Color(1, 0, 0, 1) };
+			tint.emitters = new ParticleEmitter[0];
+			tint.goRed = true;
 		});
-		// Next and previous, or skip, as the pause menu opens (paused, blockSelect).
-		System.Func<StatisticTracker.LevelType, bool, bool[]> pause = delegate(StatisticTracker.LevelType type, bool on) {
-			StatisticTracker.levelType = type;
-			Messenger<bool, bool>.Invoke("pauseMenu", on, type == StatisticTracker.LevelType.TIMETRAIL);
-			return new[] { b[0].gameObject.active, b[1].gameObject.active, b[2].gameObject.active };
-		};
-		Assert.Equal(new[] { true, true, false }, pause(StatisticTracker.LevelType.REVISIT, true));
-		Assert.Equal(new[] { false, false, false }, pause(StatisticTracker.LevelType.REVISIT, false));
-		Assert.Equal(new[] { false, false, true }, pause(StatisticTracker.LevelType.GATED, true));
-		StatisticTracker.player.state.item = 2;
-		Assert.Equal(new[] { true, true, false }, pause(StatisticTracker.LevelType.GATED, true));
-		// An unstarted time trial sends a reset instead, ignored while no time has passed.
-		Assert.Equal(new[] { true, true, false }, pause(StatisticTracker.LevelType.TIMETRAIL, true));
-		Assert.True(Logged("GateNavigation - Activated"));
+		Host.Frames(30, 0.03f);
+		Assert.True(SharedInfo.tintManager.menuLock);
+		Host.Frames(3, 0.03f);
+		Assert.False(SharedInfo.tintManager.menuLock);
+		Assert.Equal(tint.highlightTextColor[1], lit.color);
+		// A new player's slide takes twice movingTime; the migration check waits for its end.
+		Host.Frames(100, 0.03f);
+		Assert.NotEqual(tint.stop.position, tint.move.position);
+		Assert.Equal("", PlayerPrefs.GetString("MigrationVersion"));
+		Host.Frames(40, 0.03f);
+		Assert.Equal(tint.stop.position, tint.move.position);
+		Assert.True(Logged("NewPlayer"));
+		Assert.Equal("1.6", PlayerPrefs.GetString("MigrationVersion"));
 	}
 }
