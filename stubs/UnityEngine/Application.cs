@@ -100,13 +100,14 @@ namespace UnityEngine
 	public static class Time
 	{
 		internal static float scale = 1;
+		internal static float frameScale = 1;
 		internal static float frameDelta;
 		internal static float elapsed;
 
-		/// <summary>The host's step times timeScale.</summary>
+		/// <summary>The host's step times timeScale as it was when the frame began; a change applies from the next frame.</summary>
 		public static float deltaTime
 		{
-			get { return frameDelta * scale; }
+			get { return frameDelta * frameScale; }
 		}
 
 		public static float fixedDeltaTime

@@ -86,6 +86,7 @@ namespace UnityEngine
 		public static void Frame(float dt)
 		{
 			Time.frameDelta = dt;
+			Time.frameScale = Time.scale;
 			Time.elapsed += Time.deltaTime;
 			List<AssetBundleRequest> loading = new List<AssetBundleRequest>(requests);
 			RunStarts();
@@ -270,6 +271,7 @@ namespace UnityEngine
 			Debug.log.Clear();
 			PlayerPrefs.DeleteAll();
 			Time.scale = 1;
+			Time.frameScale = 1;
 			Time.frameDelta = 0;
 			Time.elapsed = 0;
 			Input.frameTouches = new Touch[0];
