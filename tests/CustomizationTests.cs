@@ -182,7 +182,7 @@ public class CustomizationTests : Game
 		UserInterfaceTouch hatTab = null;
 		Scene(delegate {
 			// Catalog 0 holds whole characters, prefabs with their own Equipment.
-			AssetBundlePage page = Page("bodies", true, "Raccoon", "Robot");
+			AssetBundlePage page = Page("bodies", true, "Hero", "Robot");
 			foreach (AssetBundleItem item in page.items)
 			{
 				Equipment body = Add<Equipment>(item.name);
@@ -197,7 +197,7 @@ public class CustomizationTests : Game
 		});
 		Loaded();
 		Assert.True(hero == null);
-		Assert.Equal("Raccoon(Clone)", player.equip.name);
+		Assert.Equal("Hero(Clone)", player.equip.name);
 		Assert.Same(rig, player.equip.transform.parent);
 		Assert.Equal("HatC(Clone)", Worn());
 

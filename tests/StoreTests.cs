@@ -203,7 +203,7 @@ public class StoreTests : Game
 		// The billing stand-in answers unpaid: nothing is credited.
 		Tap(cam, packs[0]);
 		Host.Frames(3, 0.1f);
-		Assert.Equal(new[] { "com.zalmevia.raccoonrising.credits.managed.1" }, IABAndroid.purchasesAsked);
+		Assert.Equal(new[] { CALVEVELStoreInterface.listener.products[0] }, IABAndroid.purchasesAsked);
 		Assert.Equal(100, VirtualBank.balance.item);
 
 		IABAndroid.ReportPurchaseSucceeded(IABAndroid.purchasesAsked[0]);
@@ -214,7 +214,7 @@ public class StoreTests : Game
 		Tap(cam, packs[3]);
 		IABAndroid.ReportPurchaseSucceeded(IABAndroid.purchasesAsked[1]);
 		Host.Frame(0.1f);
-		Assert.Equal("com.zalmevia.raccoonrising.noads", IABAndroid.purchasesAsked[1]);
+		Assert.Equal(CALVEVELStoreInterface.listener.products[3], IABAndroid.purchasesAsked[1]);
 		Assert.Equal(1, PlayerPrefs.GetInt("NoAds"));
 		Assert.Equal(1, noAds);
 		Assert.Equal(1100, PlayerPrefs.GetInt("Player-coinTotal"));
