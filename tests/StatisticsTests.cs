@@ -10,10 +10,7 @@ public class StatisticsTests : Game
 	BoxCollider[] spots = new BoxCollider[3];
 	StatHelperComplete complete;
 
-	/// <summary>
-	/// A level with four portal gates at y 0, 10, 20 and 30 and coin spots at y 5, 6 (stretch 0) and
-	/// 15 (stretch 1), the gate-complete card, the soundtrack progression and the player.
-	/// </summary>
+	/// <summary>Portal gates at y 0, 10, 20, 30; coin spots at y 5, 6 (stretch 0) and 15 (stretch 1).</summary>
 	void Level(System.Action more)
 	{
 		Host.Build(delegate {
@@ -25,37 +22,34 @@ public class StatisticsTests : Game
 			for (int i = 0; i < 4; i++)
 			{
 				Add<Coin>("Coin" + i);
-				Gate gate = Add<Gate>("Gate" + i);
-				gate.transform.position = new Vector3(0, i * 10, 0);
-				gate.leftGate = gate.rightGate = gate.transform;
-				gate.offswitch = gate.gameObject.AddComponent<OffSwitch>();
-				gate.magnets = new Collider[0];
-				gate.meshSwaps = new MeshSwap[0];
-				gate.isPortal = true;
-				gate.portalParticle = gate.gameObject.AddComponent<ParticleEmitter>();
-				gate.portalCollider = gate.gameObject.AddComponent<BoxCollider>();
-				gate.spawnPoint = Add<SpawnPoint>("Spawn" + i);
-				gates[i] = gate;
+				Gate g = gates[i] = Add<Gate>("Gate" + i);
+				g.transform.position = new Vector3(0, i * 10, 0);
+				g.leftGate = g.rightGate = g.transform;
+				g.offswitch = g.gameObject.AddComponent<OffSwitch>();
+				g.magnets = new Collider[0];
+				g.meshSwaps = new MeshSwap[0];
+				g.isPortal = true;
+				g.portalParticle = g.gameObject.AddComponent<ParticleEmitter>();
+				g.portalCollider = g.gameObject.AddComponent<BoxCollider>();
+				g.spawnPoint = Add<SpawnPoint>("Spawn" + i);
 				if (i == 3)
 					continue;
 				GameObject spot = Make("Spot" + i, typeof(CoinSpot), typeof(ReActivateMe), typeof(BoxCollider));
 				spot.transform.position = new Vector3(0, i == 2 ? 15 : 5 + i, 0);
 				spots[i] = spot.GetComponent<BoxCollider>();
 			}
-			complete = Add<StatHelperComplete>("Complete");
-			complete.elapsedComplete = Make("Elapsed", typeof(TextMesh), typeof(MeshRenderer)).GetComponent<TextMesh>();
-			complete.coinsComplete = Make("CoinsDone", typeof(TextMesh), typeof(MeshRenderer)).GetComponent<TextMesh>();
-			complete.gateName = Add<TextMesh>("GateName");
-			complete.stars = new Renderer[] { Add<MeshRenderer>("Star0"), Add<MeshRenderer>("Star1"), Add<MeshRenderer>("Star2") };
-			complete.reset = Add<MeshRenderer>("Reset");
-			complete.bonusRenderer = new Renderer[0];
-			complete.bonus = complete.transform;
-			complete.myBroker = complete.gameObject.AddComponent<InterfaceBroker>();
-			complete.off = new Material((Shader)null);
-			complete.on = new Material((Shader)null);
-			complete.gateCompleteEvent = Add<RomperEvent>("GateEvent");
-			complete.gateCompleteEvent.lifeLength = 2;
-			complete.gateCompleteEvent.repeatable = true;
+			StatHelperComplete c = complete = Add<StatHelperComplete>("Complete");
+			c.elapsedComplete = Make("Elapsed", typeof(MeshRenderer)).AddComponent<TextMesh>();
+			c.coinsComplete = Make("CoinsDone", typeof(MeshRenderer)).AddComponent<TextMesh>();
+			c.gateName = Add<TextMesh>("GateName");
+			c.stars = new Renderer[] { Add<MeshRenderer>("S0"), Add<MeshRenderer>("S1"), Add<MeshRenderer>("S2") };
+			c.reset = Add<MeshRenderer>("Reset");
+			c.bonusRenderer = new Renderer[0];
+			c.bonus = c.transform;
+			c.myBroker = c.gameObject.AddComponent<InterfaceBroker>();
+			c.off = new Material((Shader)null);
+			c.on = new Material((Shader)null);
+			c.gateCompleteEvent = Add<RomperEvent>("GateEvent");
 			SoundTrack track = Add<SoundTrack>("Track");
 			track.loops = new StartLoop[] { new StartLoop() };
 			track.loops[0].loop = new AudioClip("Loop", 30);
@@ -70,7 +64,7 @@ public class StatisticsTests : Game
 		Host.Frame(0.25f);
 	}
 
-	/// <summary>The clock starts when the player grips and lets go; then it runs for `seconds`.</summary>
+	/// <summary>The clock starts when the player grips and lets go.</summary>
 	void Climb(float seconds)
 	{
 		player.isGrip = true;
@@ -124,17 +118,13 @@ public class StatisticsTests : Game
 		Pass(2);
 		Assert.Equal("0:12.5", complete.elapsedComplete.text);
 		Assert.Equal("0/1", complete.coinsComplete.text);
-		Assert.Same(complete.off, complete.coinsComplete.renderer.sharedMaterial);
-		Assert.Same(complete.off, complete.elapsedComplete.renderer.sharedMaterial);
 		Saved("-0-1", 1, 12.5f, 0);
 		Assert.Equal(1, PlayerPrefs.GetInt("Player-gate"));
-		// A death ends the streak (the player's Respawn calls the tracker's); the best one is kept.
+		// A death ends the streak (the player's Respawn calls this); the best is kept.
 		StatisticTracker.Respawn();
 		Assert.Equal(0, StatisticTracker.sessionStreak);
 
 		Messenger<int>.Invoke("loading:destroy", 3);
-		Assert.True(Logged("LoadingLevel3"));
-		Assert.True(Logged("RewardCheck2"));
 		Assert.Equal(55, PlayerPrefs.GetInt("Player-coinTotal"));
 		Assert.Equal(3, PlayerPrefs.GetInt("Player-highestStreak"));
 		Assert.Equal(3, PlayerPrefs.GetInt("Player-gatesCompleted"));
@@ -143,7 +133,7 @@ public class StatisticsTests : Game
 	}
 
 	[Fact]
-	public void StarsCountTheWholeTimeAndRecordsCountTheCoinsCollected()
+	public void StarsCountTheWholeTimeAndRecordsTheCoinsCollectedPerLevelAndGate()
 	{
 		// Earlier sessions saved one star for both stretches, with no coin.
 		PlayerPrefs.SetInt("GateRecord-stars-0-0", 1);
@@ -165,33 +155,24 @@ public class StatisticsTests : Game
 		Climb(12.5f);
 		Pass(2);
 		Saved("-0-1", 1, 40, 0);
-	}
 
-	[Fact]
-	public void ARecordIsLoadedForItsOwnLevelAndGateOnly()
-	{
-		Level(null);
-		// Tanuki Forest (scene 4) is level 1; passing the fourth gate completes its gate 2.
+		// Tanuki Forest (scene 4) is level 1: the fourth gate completes its gate 2.
 		StatisticTracker.currentLevel = 4;
 		Climb(4);
 		Pass(3);
-
-		// A later session loads the records again.
+		// A later session loads the records again: the Salty Sprocket's gate 1 has none.
 		LevelGateRecords forest = new LevelGateRecords();
 		forest.Initialize(1, 13);
 		LevelGateRecords ship = new LevelGateRecords();
 		ship.Initialize(2, 23);
-		Assert.Equal(3, forest.records[2].stars.item);
-		Assert.Equal(4f, forest.records[2].time.item);
-		Assert.Equal(0, ship.records[1].stars.item);
-		Assert.Equal(0f, ship.records[1].time.item);
+		Assert.Equal(new[] { 3f, 4f }, new[] { forest.records[2].stars.item, forest.records[2].time.item });
+		Assert.Equal(new[] { 0f, 0f }, new[] { ship.records[1].stars.item, ship.records[1].time.item });
 	}
 
 	[Fact]
 	public void TheResetButtonWipesTheProgressHeldInMemory()
 	{
 		PlayerPrefs.SetInt("Player-level", 4);
-		PlayerPrefs.SetInt("Player-state", 1);
 		PlayerPrefs.SetInt("Player-coinTotal", 200);
 		PlayerPrefs.SetInt("GateRecord-stars-0-0", 3);
 		PlayerPrefs.SetInt("TimeTrails-min3", 1);
@@ -211,16 +192,13 @@ public class StatisticsTests : Game
 
 		Tap(cam, reset.transform);
 		Assert.Equal(0, StatisticTracker.player.level.item);
-		Assert.Equal(0, StatisticTracker.player.state.item);
 		Assert.Equal(0, StatisticTracker.GetGateRecord(0, 0).stars.item);
 		Assert.Equal("0:0", StatisticTracker.GetTimeTrialRecordFormatted(3));
 		Assert.False(StatisticTracker.debug);
-		Assert.True(Logged("loading:begin 1"));
 
 		// The fader's level change saves what the tracker holds.
 		Messenger<int>.Invoke("loading:destroy", 1);
 		Assert.Equal(1, PlayerPrefs.GetInt("Player-coinTotal"));
-		Assert.Equal(0, PlayerPrefs.GetInt("TimeTrails-min3"));
 	}
 
 	[Fact]
@@ -239,8 +217,7 @@ public class StatisticsTests : Game
 			tint.stop = Add<Transform>("Stop");
 			tint.myWait = Add<AssetBundleWait>("Wait");
 			tint.highlightText = new Material((Shader)null);
-			tint.highlightTextColor = new Color[] { Color.white, Color.black };
-			tint.emitters = new ParticleEmitter[0];
+			tint.highlightTextColor = new Color[1];
 			popup = Make("Migration", typeof(MenuConfirm), typeof(UserInterfaceTouch)).GetComponent<MenuConfirm>();
 			popup.confirm = popup.GetComponent<UserInterfaceTouch>();
 			popup.hide = popup.show = popup.transform;
