@@ -16,9 +16,12 @@ public class LeaderboardListener : GameCenterEventListener {
     /// </summary>
     public void scoresLoaded(List<GameCenterScore> scores) {
         Debug.Log("scoresLoaded");
-        if (SocialGoals.listenerFriends)
+        if (SocialGoals.listenerFriends) {
             SocialGoals.levels[SocialGoals.listenerLevel].friends = scores;
-        else
+            // The whole leaderboard is asked for once the friends' scores are in.
+            SocialGoals.listenerFriends = false;
+            GameCenterBinding.retrieveScores(false, GameCenterLeaderboardTimeScope.ALL, 1, 25, SocialGoals.leaderboardIDs[SocialGoals.listenerLevel]);
+        } else
             SocialGoals.levels[SocialGoals.listenerLevel].leaderboard = scores;
     }
 }
@@ -69,8 +72,8 @@ public static class SocialGoals {
     /*
      * LOADLEVEL
      * 
-     * Asks Game Center for a level's friends' scores, then its leaderboard; the listener stores
-     * each list as it arrives.
+     * Asks Game Center for a level's friends' scores; the listener stores them and then asks
+     * for the leaderboard's.
      */
     public static void LoadLevel(int lvl, string leaderboardID) {
         if (levels[lvl] == null)
@@ -80,8 +83,6 @@ public static class SocialGoals {
 
         listenerFriends = true;
         GameCenterBinding.retrieveScores(true, GameCenterLeaderboardTimeScope.ALL, 1, 25, leaderboardID);
-        listenerFriends = false;
-        GameCenterBinding.retrieveScores(false, GameCenterLeaderboardTimeScope.ALL, 1, 25, leaderboardID);
     }
 
     /*
