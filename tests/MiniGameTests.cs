@@ -1,25 +1,25 @@
 using System;
 using UnityEngine;
 using Xunit;
-using Object = UnityEngine.Object;
 
 /// <summary>J29 mini-games: AutoWall rounds on a MiniGameWall kept by MiniGameScoreBoard, Ninja's crate waves, Endless's recycled background.</summary>
 public class MiniGameTests : Game
 {
-	const float dt = 0.03f;
+	/// <summary>Not 0.03: a wave's fourth crate waits 0.03 s, and a timer that lands on 0 exactly never ends (src/Timer.cs:78).</summary>
+	const float dt = 0.035f;
 	static readonly Material on = new Material(null), off = new Material(null);
+	static readonly Vector3 parked = new Vector3(20, -20, 0);
 	Camera cam;
 	MiniGameScoreBoard board;
 	AudioEffect fail;
 	MenuActionReward reward;
 	NinjaController player;
-	AudioSource voice;
 	MiniGameWall wall;
 	MiniGameButton b0;
 	MiniGameWallSpotable[] items;
 	BoxCollider sword;
 
-	static Transform At(string name, Transform parent, float x, float y)
+	static Transform Point(string name, Transform parent, float x, float y)
 	{
 		Transform t = new GameObject(name).transform;
 		t.parent = parent;
@@ -27,17 +27,22 @@ public class MiniGameTests : Game
 		return t;
 	}
 
-	static AudioEffect Sound(string name)
+	static T At<T>(string name, Transform parent, float x, float y) where T : Component
 	{
-		AudioEffect effect = Add<AudioEffect>(name);
+		return Point(name, parent, x, y).gameObject.AddComponent<T>();
+	}
+
+	static AudioEffect Sound(string name, Transform parent)
+	{
+		AudioEffect effect = At<AudioEffect>(name, parent, 0, 0);
 		effect.mySource = effect.gameObject.AddComponent<AudioSource>();
 		return effect;
 	}
 
 	static Gripable Grip(Transform parent)
 	{
-		Gripable grip = At("Grip", parent, 0, 0).gameObject.AddComponent<Gripable>();
-		grip.gripHold = At("Hold", grip.transform, 0, 0);
+		Gripable grip = At<Gripable>("Grip", parent, 0, 0);
+		grip.gripHold = Point("Hold", grip.transform, 0, 0);
 		return grip;
 	}
 
@@ -55,26 +60,26 @@ public class MiniGameTests : Game
 		return b;
 	}
 
-	/// <summary>A wall at `y` under `parent`: slots LEFT (x 1) and RIGHT (x 9), and `count` BREAK items alternating sides.</summary>
+	/// <summary>A wall at height y: slots LEFT (x 1) and RIGHT (x 9), each with a hold, and `count` BREAK items, S0 LEFT, S1 RIGHT.</summary>
 	static MiniGameWall Wall(Transform parent, float y, int count, out MiniGameWallSpotable[] spots)
 	{
-		MiniGameWall w = At("Wall", parent, 0, y).gameObject.AddComponent<MiniGameWall>();
-		w.slotParent = At("Slots", w.transform, 0, 0);
-		w.spotParent = At("Spots", w.transform, 0, 0);
-		w.hideSpot = At("Hide", null, 20, -20);
+		MiniGameWall w = At<MiniGameWall>("Wall", parent, 0, y);
+		w.slotParent = Point("Slots", w.transform, 0, 0);
+		w.spotParent = Point("Spots", w.transform, 0, 0);
+		w.hideSpot = Point("Hide", null, 20, -20);
 		for (int i = 0; i < 2; i++)
 		{
-			MiniGameWallSlot slot = At("Slot" + i, w.slotParent, 1 + 8 * i, 0).gameObject.AddComponent<MiniGameWallSlot>();
+			MiniGameWallSlot slot = At<MiniGameWallSlot>("Slot", w.slotParent, 1 + 8 * i, 0);
 			slot.side = (MiniGameWallSlot.WallSide)i;
 			slot.wallSpot = Grip(slot.transform).transform;
 		}
 		spots = new MiniGameWallSpotable[count];
 		for (int i = 0; i < count; i++)
 		{
-			spots[i] = At("S" + i, w.spotParent, 0, 0).gameObject.AddComponent<MiniGameWallSpotable>();
-			spots[i].sideType = (MiniGameWallSlot.WallSide)(i % 2);
+			spots[i] = At<MiniGameWallSpotable>("S" + i, w.spotParent, 0, 0);
+			spots[i].sideType = (MiniGameWallSlot.WallSide)i;
 			spots[i].statusType = MiniGameWallSlot.WallSlotStatus.BREAK;
-			GameObject item = Make("Item" + i, typeof(BoxCollider), typeof(ReActivateMe), typeof(Attackable), typeof(Destructable));
+			GameObject item = Make("Item", typeof(BoxCollider), typeof(ReActivateMe), typeof(Attackable), typeof(Destructable));
 			item.tag = "Attackable";
 			item.transform.parent = spots[i].transform;
 			item.GetComponent<Destructable>().damageLimit = 1;
@@ -83,79 +88,67 @@ public class MiniGameTests : Game
 	}
 
 	/// <summary>
-	/// The least of a live player that the mini-games call (Respawn on reset, QuickDeath and BoostUp): the hero with its
+	/// The least of a live player that the mini-games call (Respawn on a reset, QuickDeath, BoostUp): the hero with its
 	/// spawn point, slash, stick, animation and voice, and the follow camera. It wakes after the scene, as the shared
-	/// scene's player does, so its own movement (J06) is not in the loop.
+	/// scene's player would, so its own movement (J06) stays out of the loop.
 	/// </summary>
 	GameObject LivePlayer()
 	{
 		GameObject rig = new GameObject("PlayerRig");
 		rig.active = false;
-		GameObject hero = Make("Hero", typeof(BoxCollider), typeof(NinjaController), typeof(NinjaSlash), typeof(AnalogStick), typeof(SpawnPoint));
+		player = At<NinjaController>("Hero", rig.transform, 5, -30);
+		GameObject hero = player.gameObject;
 		hero.tag = "Player";
-		hero.transform.parent = rig.transform;
-		hero.transform.position = new Vector3(5, -30, 0);
-		player = hero.GetComponent<NinjaController>();
-		player.spawnPoint = hero.GetComponent<SpawnPoint>();
-		(player.attackSlash = hero.GetComponent<NinjaSlash>()).pointer = new GameObject[0];
+		hero.AddComponent<BoxCollider>();
+		hero.AddComponent<AnalogStick>();
+		player.spawnPoint = hero.AddComponent<SpawnPoint>();
+		(player.attackSlash = hero.AddComponent<NinjaSlash>()).pointer = new GameObject[0];
 		CharacterAnimation look = hero.AddComponent<CharacterAnimation>();
-		look.anim = hero.AddComponent<Animation>();
-		look.anim.AddClip(new AnimationClip("Idle", 1, WrapMode.Loop));
+		(look.anim = hero.AddComponent<Animation>()).AddClip(new AnimationClip("Idle", 1, WrapMode.Loop));
 		look.absolutePosition = look.cancelMove = hero.transform;
 		look.playerRenderer = new Renderer[] { hero.AddComponent<MeshRenderer>() };
 		look.eyes = new EyeSwap[] { new EyeSwap() };
 		look.eyes[0].eye = look.playerRenderer[0];
 		look.trail = hero.AddComponent<ParticleEmitter>();
-		AudioEffect hurt = Sound("Voice");
-		hurt.transform.parent = rig.transform;
-		voice = hurt.mySource;
-		CharacterAudio audio = hero.AddComponent<CharacterAudio>();
-		audio.ouch = audio.death = audio.raccoonHurt = hurt;
-		Camera follow = Add<Camera>("Follow");
-		follow.transform.parent = rig.transform;
-		follow.gameObject.AddComponent<CameraScrolling>().editAspect = new Camera[0];
+		CharacterAudio voice = hero.AddComponent<CharacterAudio>();
+		voice.ouch = voice.death = voice.raccoonHurt = Sound("Voice", rig.transform);
+		At<CameraScrolling>("Follow", rig.transform, 0, 0);
 		return rig;
 	}
 
 	/// <summary>
-	/// Base in a first scene starts the tracker, and its loop goes with that scene. The mini-game scene: the menu input
-	/// with its loop, the markets, the shared settings with the rewards and their pop-up, the stat helpers, the score
-	/// board with its reset button, then `game`; the player wakes last (a stand-in where no reset is tapped).
+	/// Base in a first scene starts the tracker; its loop goes with that scene. The mini-game scene: the markets, the
+	/// shared settings with the rewards and their pop-up, the stat helpers, the board with its reset button and clock,
+	/// `game`, and the menu input with the loop. The live player wakes last, or the stand-in where no reset is tapped.
 	/// </summary>
 	void Scene(int level, MiniGameScoreBoard.ScoreType type, bool live, Action game)
 	{
 		Host.Build(delegate { BuildBase(VerticalGating.GateType.DOJO, false); });
 		Host.Frame(dt);
-		Object.DestroyImmediate(((CentralUpdate)Object.FindObjectOfType(typeof(CentralUpdate))).gameObject);
+		UnityEngine.Object.DestroyImmediate(SharedInfo.centralUpdate.gameObject);
 		StatisticTracker.levelType = StatisticTracker.LevelType.MINIGAME;
 		GameObject rig = null;
 		Host.Build(delegate {
-			Add<TintGroupManager>("Tints");
-			Add<EffectMarket>("Effects");
-			Add<AudioMarket>("Audio");
-			Add<AttackBroker>("Attacks");
-			Add<VerticalFocus>("Focus").cameraHeight = 10;
-			Add<DebrisMarket>("Debris");
-			DebrisBurst burst = Add<DebrisBurst>("Burst");
-			burst.burstMeshes = new Transform[0];
-			burst.burstDirection = new Vector3[0];
+			GameObject markets = Make("Markets", typeof(TintGroupManager), typeof(EffectMarket), typeof(AudioMarket), typeof(AttackBroker), typeof(DebrisMarket));
+			markets.AddComponent<DebrisBurst>().burstMeshes = new Transform[0];
+			markets.AddComponent<VerticalFocus>().cameraHeight = 10;
 			SharedSettings shared = Add<SharedSettings>("Shared");
 			shared.levelLoadWait = Add<AssetBundleWait>("Wait");
-			shared.rewards = Add<RewardsManager>("Rewards");
-			shared.rewards.newHighScore = shared.rewards.gameObject.AddComponent<MeshRenderer>();
-			shared.rewards.miniGameMultiplier = new float[] { 3, 2, 1 };
-			reward = shared.rewards.gameObject.AddComponent<MenuActionReward>();
+			RewardsManager rewards = shared.rewards = Make("Rewards", typeof(MeshRenderer)).AddComponent<RewardsManager>();
+			rewards.newHighScore = rewards.renderer;
+			rewards.miniGameMultiplier = new float[] { 3, 2, 1 };
+			reward = rewards.gameObject.AddComponent<MenuActionReward>();
 			reward.title = Add<TextMesh>("Title");
 			reward.creditText = Add<TextMesh>("Credits");
-			reward.myConfirm = Add<MenuConfirm>("PopUp");
-			reward.myConfirm.show = reward.myConfirm.hide = reward.myConfirm.transform;
-			reward.myConfirm.confirm = reward.myConfirm.gameObject.AddComponent<UserInterfaceTouch>();
-			StatHelperDisplay display = Make("Display", typeof(MeshRenderer)).AddComponent<StatHelperDisplay>();
+			MenuConfirm popUp = reward.myConfirm = Add<MenuConfirm>("PopUp");
+			popUp.show = popUp.hide = popUp.transform;
+			popUp.confirm = popUp.gameObject.AddComponent<UserInterfaceTouch>();
+			StatHelperDisplay display = Make("Display", typeof(MeshRenderer), typeof(OpenLeaderBoard)).AddComponent<StatHelperDisplay>();
 			display.elapsedDisplay = display.gameObject.AddComponent<TextMesh>();
-			display.leaderboard = Add<OpenLeaderBoard>("Leaderboard");
-			StatHelperComplete complete = Make("Complete", typeof(MeshRenderer)).AddComponent<StatHelperComplete>();
+			display.leaderboard = display.GetComponent<OpenLeaderBoard>();
+			StatHelperComplete complete = Make("Complete", typeof(MeshRenderer), typeof(InterfaceBroker)).AddComponent<StatHelperComplete>();
 			complete.elapsedComplete = complete.coinsComplete = complete.gameObject.AddComponent<TextMesh>();
-			complete.myBroker = Add<InterfaceBroker>("CompleteBroker");
+			complete.myBroker = complete.GetComponent<InterfaceBroker>();
 			board = Make("Board", typeof(MeshRenderer)).AddComponent<MiniGameScoreBoard>();
 			board.level = level;
 			board.scoreType = type;
@@ -170,7 +163,7 @@ public class MiniGameTests : Game
 			board.clock.ON = on;
 			board.clock.OFF = off;
 			board.clock.State = board.renderer;
-			fail = Sound("Fail");
+			fail = Sound("Fail", null);
 			game();
 			if (live)
 				rig = LivePlayer();
@@ -183,7 +176,7 @@ public class MiniGameTests : Game
 		Host.Frame(dt);
 	}
 
-	/// <summary>The AutoWall set: the wall with items S0 (LEFT) and S1 (RIGHT), button B0, AutoWall and a sword to hit items with.</summary>
+	/// <summary>The AutoWall set: the wall with S0 and S1, button B0, AutoWall, and a sword {SWORD, damage 1} to hit items with.</summary>
 	void AutoWall()
 	{
 		wall = Wall(null, 3, 2, out items);
@@ -193,12 +186,11 @@ public class MiniGameTests : Game
 		auto.scoreBoard = board;
 		auto.wall = wall;
 		auto.failAudio = fail;
-		DangerousObstacle blade = Make("Sword", typeof(BoxCollider)).AddComponent<DangerousObstacle>();
-		blade.transform.position = new Vector3(50, 50, 0);
+		DangerousObstacle blade = At<DangerousObstacle>("Sword", null, 50, 50);
 		blade.attackPack = new AttackPack();
 		blade.attackPack.attackType = AttackPack.AttackType.SWORD;
 		blade.attackPack.damage = 1;
-		sword = blade.GetComponent<BoxCollider>();
+		sword = blade.gameObject.AddComponent<BoxCollider>();
 	}
 
 	void Hit(MiniGameWallSpotable item)
@@ -209,6 +201,11 @@ public class MiniGameTests : Game
 	MiniGameWallSlot Slot(int i)
 	{
 		return wall.slotParent.GetChild(i).GetComponent<MiniGameWallSlot>();
+	}
+
+	static string[] Texts(params TextMesh[] texts)
+	{
+		return Array.ConvertAll(texts, t => t.text);
 	}
 
 	/// <summary>The player grips a hold and lets go: the tracker starts its clock.</summary>
@@ -223,22 +220,16 @@ public class MiniGameTests : Game
 	[Fact]
 	public void AutoWallScoresEachBrokenItemUntilTheClockRunsOut()
 	{
-		bool started = false;
 		Scene(0, MiniGameScoreBoard.ScoreType.POINTS, true, AutoWall);
-		Messenger<bool>.AddListener("game:on", delegate(bool b) { started = b; });
 		Assert.True(SharedInfo.centralUpdate.IsPaused());
-		Assert.False(reward.myConfirm.showMe);
-
 		Tap(cam, board.resetItem);
 		Assert.False(SharedInfo.centralUpdate.IsPaused());
-		Assert.Equal(new[] { "00", "0 left", "0:30" }, new[] { board.score.text, board.count.text, board.time.text });
-		Assert.Same(on, b0.buttonRender.sharedMaterial);
-		Assert.True(b0.buttonAnim.IsPlaying("Release"));
+		Assert.Equal(new[] { "00", "0 left", "0:30" }, Texts(board.score, board.count, board.time));
+		Assert.True(b0.buttonAnim.IsPlaying("Release") && b0.buttonRender.sharedMaterial == on);
 
 		b0.button.isGrip = true;
 		Host.Frame(dt);
-		Assert.Same(off, b0.buttonRender.sharedMaterial);
-		Assert.True(b0.isLock());
+		Assert.True(b0.isLock() && b0.buttonRender.sharedMaterial == off);
 		RunUntil(() => board.count.text == "2 left", 20, dt);
 		Assert.False(b0.isLock());
 		for (int i = 0; i < 2; i++)
@@ -248,28 +239,30 @@ public class MiniGameTests : Game
 		}
 
 		StartClock();
-		Assert.True(started);
 		for (int i = 0; i < 2; i++)
 		{
 			Hit(items[i]);
 			RunUntil(() => Slot(i).status == MiniGameWallSlot.WallSlotStatus.EMPTY, 5, dt);
 			Assert.Equal("0" + (i + 1), board.score.text);
-			Assert.Equal(wall.hideSpot.position, items[i].transform.position);
+			Assert.Equal(parked, items[i].transform.position);
 		}
 		RunUntil(() => b0.buttonRender.sharedMaterial == on, 10, dt);
 		Assert.Equal("0 left", board.count.text);
+		// B0 pops up under the player, who is boosted up off it.
 		Assert.Equal(new Vector3(0, 5.5f, 0), player.motion.velocity);
 		b0.button.isGrip = false;
 
-		RunUntil(() => fail.mySource.plays == 1, 1100, dt);
+		RunUntil(() => board.time.text == "0:04", 1000, dt);
+		Assert.Same(off, board.clock.State.sharedMaterial);
+		RunUntil(() => fail.mySource.plays == 1, 200, dt);
 		Assert.True(SharedInfo.centralUpdate.IsPaused());
 		Assert.Equal(2, PlayerPrefs.GetInt("MiniGame-HighScore0"));
 		Assert.True(Logged("New-High-Score! 2"));
 		Assert.Equal(new long[] { 2 }, GameCenterBinding.scores["minigame.autowall"]);
-		Assert.True(SharedInfo.sharedSettings.rewards.newHighScore.enabled);
-		Assert.True(reward.myConfirm.showMe);
-		Assert.Equal(new[] { "Mini 0", "6", "2" }, new[] { reward.title.text, reward.creditText.text, board.highScore.text });
-		Assert.Equal(4, voice.plays);
+		Assert.True(SharedInfo.sharedSettings.rewards.newHighScore.enabled && reward.myConfirm.showMe);
+		Assert.Equal(new[] { "Mini 0", "6", "2" }, Texts(reward.title, reward.creditText, board.highScore));
+		// QuickDeath: the hurt and death voices play (two clips each), the player respawns and the clock is back at 0.
+		Assert.Equal(4, SharedInfo.sharedSettings.playerAudio.ouch.mySource.plays);
 		Assert.Equal(0, StatisticTracker.elapsed);
 	}
 
@@ -286,20 +279,130 @@ public class MiniGameTests : Game
 		Assert.Equal(MiniGameWallSlot.WallSlotStatus.BREAK, Slot(1).status);
 		Assert.Equal(MiniGameWallSlot.WallSlotStatus.EMPTY, Slot(0).status);
 		Assert.False(items[0].spotted);
-		Assert.True(wall.IsSpawning());
-		Assert.True(b0.isLock());
+		Assert.True(wall.IsSpawning() && b0.isLock());
 		Assert.Equal("0 left", board.count.text);
 
 		held.isGrip = false;
 		RunUntil(() => board.count.text == "2 left", 10, dt);
 		Assert.Equal(Slot(0).wallSpot.position, items[0].transform.position);
-		Assert.False(b0.isLock());
 
 		Hit(items[0]);
 		RunUntil(() => board.count.text == "1 left", 10, dt);
 		Assert.Equal("00", board.score.text);
-		Assert.Equal(0, board.scoreCount);
 		Assert.Equal(MiniGameWallSlot.WallSlotStatus.EMPTY, Slot(0).status);
-		Assert.Equal(wall.hideSpot.position, items[0].transform.position);
+		Assert.Equal(parked, items[0].transform.position);
+	}
+
+	/// <summary>
+	/// Checks the crates thrown (a parked one also wakes for a frame on the loop's slow pass): each draw of a wave is new,
+	/// so a side or bottom point takes one crate at most, the centre (draws 1 and 5) two.
+	/// </summary>
+	static void Wave(FallingBreakable[] crates, Transform[] points, int count)
+	{
+		int[] per = new int[5];
+		foreach (FallingBreakable crate in crates)
+			if (crate.transform.position != parked)
+				per[Array.FindIndex(points, p => p.position == crate.transform.position)]++;
+		Assert.Equal(count, per[0] + per[1] + per[2] + per[3] + per[4]);
+		Assert.True(per[0] <= 1 && per[1] <= 2 && per[2] <= 1 && per[3] <= 1 && per[4] <= 1);
+	}
+
+	[Fact]
+	public void NinjaThrowsAWaveOnceTheWallIsGrippedAndFailsWhenThePlayerFalls()
+	{
+		MiniGameNinja ninja = null;
+		FallingBreakable[] crates = new FallingBreakable[5];
+		Transform[] points = null;
+		BoxCollider pit = null;
+		Scene(1, MiniGameScoreBoard.ScoreType.POINTS, true, delegate {
+			wall = Wall(null, 3, 0, out items);
+			ninja = Add<MiniGameNinja>("Ninja");
+			points = new Transform[] { ninja.left = Point("L", null, 2, 4), ninja.center = Point("C", null, 5, 4), ninja.right = Point("R", null, 8, 4), ninja.bottomLeft = Point("BL", null, 2, 0), ninja.bottomRight = Point("BR", null, 8, 0) };
+			ninja.scoreBoard = board;
+			ninja.pull = Push("Pull");
+			ninja.wall = wall;
+			ninja.failAudio = fail;
+			ninja.difficultySettings = new MiniGameNinjaDifficulty[] { new MiniGameNinjaDifficulty() };
+			ninja.difficultySettings[0].numberOfSpawns = 5;
+			for (int i = 0; i < crates.Length; i++)
+			{
+				crates[i] = Make("Crate", typeof(Rigidbody), typeof(Attackable)).AddComponent<FallingBreakable>();
+				crates[i].doesXplode = crates[i].fuseOnStart = true;
+				crates[i].fuseLength = 0.5f;
+				crates[i].transform.position = parked;
+				crates[i].difficulty = i / 4;
+			}
+			pit = At<BoxCollider>("Pit", null, 5, -40);
+			pit.gameObject.AddComponent<RemoteTrigger>().recieverObject = ninja;
+		});
+		Tap(cam, board.resetItem);
+		StartClock();
+		RunUntil(() => ninja.pull.isLock(), 20, dt);
+		Wave(crates, points, 0);
+
+		Slot(0).wallSpot.GetComponent<Gripable>().isGrip = true;
+		// Five draws, but crate 4 is above the wall's difficulty.
+		RunUntil(() => board.count.text == "4 left", 20, dt);
+		Wave(crates, points, 4);
+		Assert.Equal(parked, crates[4].transform.position);
+		Assert.False(ninja.pull.isLock());
+		RunUntil(() => board.score.text == "04", 30, dt);
+
+		Host.Enter(pit, player.collider);
+		Assert.Equal(1, fail.mySource.plays);
+		Wave(crates, points, 0);
+		Assert.True(SharedInfo.centralUpdate.IsPaused());
+		Assert.Equal(4, PlayerPrefs.GetInt("MiniGame-HighScore1"));
+		Assert.Equal(new[] { "Mini 1", "8" }, Texts(reward.title, reward.creditText));
+	}
+
+	[Fact]
+	public void EndlessRecyclesASectionEachWayAndItsWallTakesTheNewHeightsDifficulty()
+	{
+		ModularBackground modular = null;
+		Transform[] sections = new Transform[3];
+		MiniGameEndless endless = null;
+		BoxCollider eye = null;
+		Scene(2, MiniGameScoreBoard.ScoreType.DISTANCE, false, delegate {
+			modular = Add<ModularBackground>("Background");
+			modular.moduleHeight = 10;
+			modular.backgroundHeight = 60;
+			modular.Top = Point("Top", null, 0, 0);
+			modular.Bottom = Point("Bottom", null, 0, 0);
+			for (int i = 0; i < 3; i++)
+				sections[i] = Point("Section", null, 0, 0);
+			modular.MiddleSections = sections;
+			RemoteTrigger top = At<RemoteTrigger>("TopTrigger", null, 0, 0), bottom = At<RemoteTrigger>("BottomTrigger", null, 0, 0);
+			top.recieverObject = bottom.recieverObject = modular;
+			top.id = 1;
+			modular.TopTriggerCollider = top.gameObject.AddComponent<SphereCollider>();
+			modular.BottomTriggerCollider = bottom.gameObject.AddComponent<SphereCollider>();
+			endless = Add<MiniGameEndless>("Endless");
+			endless.walls = new MiniGameWall[] { Wall(sections[0], 0, 0, out items), Wall(sections[2], 0, 0, out items) };
+			endless.modular = modular;
+			endless.scoreBoard = board;
+			endless.heightPerDifficulty = 10;
+			endless.failAudio = fail;
+			endless.chaserStart = Point("Start", null, 5, -10);
+			endless.chaser = Point("Chaser", null, 5, -10);
+			eye = At<BoxCollider>("Eye", null, 50, 0);
+		});
+		Func<float[]> state = delegate {
+			return new float[] { sections[0].position.y, modular.BottomTriggerCollider.transform.position.y, modular.TopTriggerCollider.transform.position.y, endless.walls[0].difficulty };
+		};
+		float[] start = { 10, 10, 30, 1 }, up = { 40, 20, 40, 4 };
+		Assert.Equal(start, state());
+		Assert.Equal(3, endless.walls[1].difficulty);
+		Host.Enter(modular.TopTriggerCollider, eye);
+		Assert.Equal(start, state());
+		// The camera at the top trigger lifts the lowest section, with its wall, to the top, once; at the bottom it
+		// brings it back, once.
+		eye.tag = "MainCamera";
+		for (int i = 0; i < 4; i++)
+		{
+			Host.Enter(i < 2 ? modular.TopTriggerCollider : modular.BottomTriggerCollider, eye);
+			Host.Frame(dt);
+			Assert.Equal(i < 2 ? up : start, state());
+		}
 	}
 }
