@@ -236,4 +236,17 @@ public class PlayerTests : Game
 		Assert.Equal(new Vector3(0, 33, 0), hero.motion.velocity);
 		Assert.Equal(33f, hero.motion.terminalVelocity);
 	}
+
+	[Fact]
+	public void AnUnloadedPointControlNoLongerAnswersPauses()
+	{
+		PointControl point = null;
+		Host.Build(delegate { point = Add<PointControl>("Point"); });
+		Host.Frame(0.05f);
+		point.chargeAttack = true;
+		Object.DestroyObject(point.gameObject);
+		Host.Frame(0.05f);
+		Messenger<bool>.Invoke("pause", false);
+		Assert.True(point.chargeAttack);
+	}
 }
