@@ -43,13 +43,13 @@ public class CentralUpdate : MonoBehaviour
         pausePhysics = FindObjectsOfType(typeof(Rigidbody)) as Rigidbody[];
         Messenger<int>.AddListener("loading:destroy", LoadingLevel);
         Messenger.AddListener("loading:shared", LoadingShared);
-        Messenger.AddListener("loading:complete", LoadingShared);
+        Messenger.AddListener("loading:complete", LoadingCompelte);
     }
     void OnDestroy()
     {
         Messenger<int>.RemoveListener("loading:destroy", LoadingLevel);
         Messenger.RemoveListener("loading:shared", LoadingShared);
-        Messenger.RemoveListener("loading:complete", LoadingShared);
+        Messenger.RemoveListener("loading:complete", LoadingCompelte);
     }
     void StartGame()
     {

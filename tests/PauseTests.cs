@@ -187,5 +187,8 @@ public class PauseTests : Game
 		at = Turned(rotor);
 		Host.Frames(2, 0.05f);
 		Assert.Equal(at, Turned(rotor));
+		// A loop that outlives the load is switched back on when it completes.
+		Messenger.Invoke("loading:complete");
+		Assert.True(loop.enabled);
 	}
 }
