@@ -26,31 +26,6 @@ public class AchievementTests : Game
 		Host.Frame(0.25f);
 	}
 
-	static Gate Portal(float y)
-	{
-		Gate g = Add<Gate>("Gate" + y);
-		g.transform.position = new Vector3(0, y, 0);
-		g.leftGate = g.rightGate = g.transform;
-		g.offswitch = g.gameObject.AddComponent<OffSwitch>();
-		g.magnets = new Collider[0];
-		g.meshSwaps = new MeshSwap[0];
-		g.isPortal = true;
-		g.portalParticle = g.gameObject.AddComponent<ParticleEmitter>();
-		g.portalCollider = g.gameObject.AddComponent<BoxCollider>();
-		g.spawnPoint = Add<SpawnPoint>("Spawn" + y);
-		return g;
-	}
-
-	void Climb(float seconds)
-	{
-		player.isGrip = true;
-		Host.Frame(0.25f);
-		player.isGrip = false;
-		Host.Frame(0.25f);
-		for (int i = 0; i < seconds * 2; i++)
-			Host.Frame(0.5f);
-	}
-
 	[Fact]
 	public void AchievementsAreSavedAndReportedWhenTheLevelChanges()
 	{
@@ -154,7 +129,7 @@ public class AchievementTests : Game
 		StatisticTracker.SetTimeTrial(3);
 		SocialGoals.LoadLevel(3, StatisticTracker.GetLeaderboard(3));
 
-		Climb(100);
+		Climb(player, 100);
 		Host.Enter(gates[1].portalCollider, hero);
 		Assert.Equal("1:40.0", card.elapsedComplete.text);
 		Assert.Equal("The Salty Sprocket", card.gateName.text);
@@ -167,7 +142,7 @@ public class AchievementTests : Game
 		// A restart from the first gate (the pause menu's restart also resets the clock).
 		Host.Enter(gates[0].portalCollider, hero);
 		StatisticTracker.Reset();
-		Climb(91);
+		Climb(player, 91);
 		Host.Enter(gates[1].portalCollider, hero);
 		Assert.Equal("1:31", card.elapsedBest.text);
 		Assert.Equal("Credit Reward", card.goalName.text);

@@ -10,14 +10,6 @@ public class AdsTests : Game
 	Camera cam;
 
 	/// <summary>A data file shipped under data/, read as the inspector would hand it over.</summary>
-	static TextAsset Shipped(string file)
-	{
-		DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory);
-		while (!File.Exists(Path.Combine(dir.FullName, "data", file)))
-			dir = dir.Parent;
-		return new TextAsset(File.ReadAllText(Path.Combine(dir.FullName, "data", file)));
-	}
-
 	static TextAsset Profile(string ads, string payType)
 	{
 		return new TextAsset("<BuildInformation><ads>" + ads + "</ads><payType>" + payType + "</payType><store>GOOGLE</store></BuildInformation>");

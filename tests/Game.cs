@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -200,5 +201,44 @@ public abstract class Game : IDisposable
 		Vector3 p = cam.WorldToScreenPoint(target.transform.position);
 		Touch(TouchPhase.Began, p.x, p.y);
 		Touch(TouchPhase.Ended, p.x, p.y);
+	}
+
+	/// <summary>A data file shipped under data/, handed to its TextAsset as the inspector would.</summary>
+	protected static TextAsset Shipped(string file)
+	{
+		DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory);
+		while (!File.Exists(Path.Combine(dir.FullName, "data", file)))
+			dir = dir.Parent;
+		return new TextAsset(File.ReadAllText(Path.Combine(dir.FullName, "data", file)));
+	}
+
+	/// <summary>A portal gate at height y: passing through it completes it, with its own spawn point.</summary>
+	protected static Gate Portal(float y)
+	{
+		Gate g = Add<Gate>("Gate" + y);
+		g.transform.position = new Vector3(0, y, 0);
+		g.leftGate = g.rightGate = g.transform;
+		g.offswitch = g.gameObject.AddComponent<OffSwitch>();
+		g.magnets = new Collider[0];
+		g.meshSwaps = new MeshSwap[0];
+		g.isPortal = true;
+		g.portalParticle = g.gameObject.AddComponent<ParticleEmitter>();
+		g.portalCollider = g.gameObject.AddComponent<BoxCollider>();
+		g.spawnPoint = Add<SpawnPoint>("Spawn" + y);
+		return g;
+	}
+
+	/// <summary>
+	/// The tracker's clock starts when the player grips and lets go; then `seconds` pass in half
+	/// seconds.
+	/// </summary>
+	protected static void Climb(NinjaController player, float seconds)
+	{
+		player.isGrip = true;
+		Host.Frame(0.25f);
+		player.isGrip = false;
+		Host.Frame(0.25f);
+		for (int i = 0; i < seconds * 2; i++)
+			Host.Frame(0.5f);
 	}
 }

@@ -38,21 +38,6 @@ public class RewardsTests : Game
 		Host.Frame(dt);
 	}
 
-	static Gate Portal(float y)
-	{
-		Gate g = Add<Gate>("Gate" + y);
-		g.transform.position = new Vector3(0, y, 0);
-		g.leftGate = g.rightGate = g.transform;
-		g.offswitch = g.gameObject.AddComponent<OffSwitch>();
-		g.magnets = new Collider[0];
-		g.meshSwaps = new MeshSwap[0];
-		g.isPortal = true;
-		g.portalParticle = g.gameObject.AddComponent<ParticleEmitter>();
-		g.portalCollider = g.gameObject.AddComponent<BoxCollider>();
-		g.spawnPoint = Add<SpawnPoint>("Spawn" + y);
-		return g;
-	}
-
 	[Fact]
 	public void ATimeTrialUnderItsGoalPaysFromThePopup()
 	{

@@ -22,16 +22,7 @@ public class StatisticsTests : Game
 			for (int i = 0; i < 4; i++)
 			{
 				Add<Coin>("Coin" + i);
-				Gate g = gates[i] = Add<Gate>("Gate" + i);
-				g.transform.position = new Vector3(0, i * 10, 0);
-				g.leftGate = g.rightGate = g.transform;
-				g.offswitch = g.gameObject.AddComponent<OffSwitch>();
-				g.magnets = new Collider[0];
-				g.meshSwaps = new MeshSwap[0];
-				g.isPortal = true;
-				g.portalParticle = g.gameObject.AddComponent<ParticleEmitter>();
-				g.portalCollider = g.gameObject.AddComponent<BoxCollider>();
-				g.spawnPoint = Add<SpawnPoint>("Spawn" + i);
+				gates[i] = Portal(i * 10);
 				if (i == 3)
 					continue;
 				GameObject spot = Make("Spot" + i, typeof(CoinSpot), typeof(ReActivateMe), typeof(BoxCollider));
@@ -64,17 +55,6 @@ public class StatisticsTests : Game
 		Host.Frame(0.25f);
 	}
 
-	/// <summary>The clock starts when the player grips and lets go.</summary>
-	void Climb(float seconds)
-	{
-		player.isGrip = true;
-		Host.Frame(0.25f);
-		player.isGrip = false;
-		Host.Frame(0.25f);
-		for (int i = 0; i < seconds * 2; i++)
-			Host.Frame(0.5f);
-	}
-
 	/// <summary>Passing a gate completes the stretch below it.</summary>
 	void Pass(int gate)
 	{
@@ -101,7 +81,7 @@ public class StatisticsTests : Game
 		Pass(0);
 		Assert.Equal("", complete.elapsedComplete.text);
 
-		Climb(8);
+		Climb(player, 8);
 		Host.Enter(spots[0], hero);
 		Host.Enter(spots[1], hero);
 		Pass(1);
@@ -114,7 +94,7 @@ public class StatisticsTests : Game
 		Assert.Equal(55, VirtualBank.balance.item);
 		Assert.Equal(0, PlayerPrefs.GetInt("Player-gate"));
 
-		Climb(12.5f);
+		Climb(player, 12.5f);
 		Pass(2);
 		Assert.Equal("0:12.5", complete.elapsedComplete.text);
 		Assert.Equal("0/1", complete.coinsComplete.text);
@@ -144,7 +124,7 @@ public class StatisticsTests : Game
 		StatisticTracker.currentLevel = 2;
 
 		// 1:05 against a par of 10 s, with one of the two coins: one star, but a coin more.
-		Climb(65);
+		Climb(player, 65);
 		Host.Enter(spots[0], hero);
 		Pass(1);
 		Assert.Equal("1:05.0", complete.elapsedComplete.text);
@@ -152,13 +132,13 @@ public class StatisticsTests : Game
 		Saved("-0-0", 1, 65, 1);
 
 		// One star again, and no coin more than saved: not a record.
-		Climb(12.5f);
+		Climb(player, 12.5f);
 		Pass(2);
 		Saved("-0-1", 1, 40, 0);
 
 		// Tanuki Forest (scene 4) is level 1: the fourth gate completes its gate 2.
 		StatisticTracker.currentLevel = 4;
-		Climb(4);
+		Climb(player, 4);
 		Pass(3);
 		// A later session loads the records again: the Salty Sprocket's gate 1 has none.
 		LevelGateRecords forest = new LevelGateRecords();

@@ -14,14 +14,6 @@ public class StoreTests : Game
 	List<string> events = new List<string>();
 
 	/// <summary>A file shipped under data/, as the inspector would hand it over.</summary>
-	static TextAsset Shipped(string file)
-	{
-		DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory);
-		while (!File.Exists(Path.Combine(dir.FullName, "data", file)))
-			dir = dir.Parent;
-		return new TextAsset(File.ReadAllText(Path.Combine(dir.FullName, "data", file)));
-	}
-
 	/// <summary>A pop-up with yes and no buttons, sliding from off screen to `shown`.</summary>
 	static MenuConfirm PopUp(string name, Vector3 shown, MenuAction confirmAction)
 	{
