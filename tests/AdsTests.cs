@@ -9,7 +9,7 @@ public class AdsTests : Game
 	GameObject shown, hidden, more, android;
 	Camera cam;
 
-	/// <summary>A data file shipped under data/, read as the inspector would hand it over.</summary>
+	/// <summary>A build profile for the build manager's local file.</summary>
 	static TextAsset Profile(string ads, string payType)
 	{
 		return new TextAsset("<BuildInformation><ads>" + ads + "</ads><payType>" + payType + "</payType><store>GOOGLE</store></BuildInformation>");
@@ -147,5 +147,25 @@ public class AdsTests : Game
 		Tap(cam, more.transform);
 		Assert.True(Logged("Application.OpenURL http://list.mobappbox.com/android?language=en&tag=mobappbox"));
 		Assert.Empty(AdMobPlugin.requests);
+	}
+
+	[Fact]
+	public void AdObjectsGoneWithTheirLevelHearNoMore()
+	{
+		PlayerPrefs.SetInt("Player-level", 6);
+		PlayerPrefs.SetInt("Player-gate", 4);
+		Scene(RuntimePlatform.Android, Shipped("BuildInformation.xml"));
+		Host.Frames(2, 0.1f);
+		UnityEngine.Object.DestroyImmediate(GameObject.FindObjectOfType(typeof(AdManager)) as AdManager);
+		UnityEngine.Object.DestroyImmediate(GameObject.FindObjectOfType(typeof(AdManagerHelper)) as AdManagerHelper);
+		int requests = AdMobPlugin.requests.Count;
+
+		// An early player's next load would block ads, and a pause would show the banner.
+		StatisticTracker.player.level.item = 1;
+		StatisticTracker.player.gate.item = 0;
+		Messenger<int>.Invoke("loading:begin", 3);
+		Pause(true);
+		Assert.False(AdManager.blockAds);
+		Assert.Equal(requests, AdMobPlugin.requests.Count);
 	}
 }
