@@ -174,4 +174,18 @@ public class EnemyTests : Game
 		Assert.True(hero.motion.velocity.y < falling.y);
 		Assert.Equal(1, StatisticTracker.player.cannon.item);
 	}
+
+	[Fact]
+	public void AKillZoneRespawnsOnlyThePlayer()
+	{
+		BoxCollider zone = null;
+		Start(delegate { zone = Make("KillZone", typeof(BoxCollider), typeof(RespawnTrigger)).GetComponent<BoxCollider>(); });
+		Host.Enter(zone, goomba.collider);
+		Assert.False(hero.hidePlayer);
+		Host.Enter(zone, hero.collider);
+		Assert.True(hero.hidePlayer);
+		PlayerTests.Near(new Vector3(1.5f, 0, 0), hero.transform.position);
+		RunUntil(() => !hero.hidePlayer, 200, 0.05f);
+		Assert.False(hero.isGrip);
+	}
 }
