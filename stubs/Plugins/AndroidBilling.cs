@@ -47,12 +47,10 @@ public static class IABAndroidManager
 
 public static class IABAndroid
 {
-	public static string publicKey;
 	public static List<string> purchasesAsked = new List<string>();
 
 	public static void init(string key)
 	{
-		publicKey = key;
 		IABAndroidManager.BillingSupported(true);
 	}
 

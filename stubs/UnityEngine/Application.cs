@@ -45,8 +45,6 @@ namespace UnityEngine
 	{
 		internal static RuntimePlatform runtimePlatform = RuntimePlatform.WindowsEditor;
 		internal static string data = System.IO.Directory.GetCurrentDirectory();
-		internal static List<string> openedUrls = new List<string>();
-		internal static int quits;
 		static int frameRate = -1;
 
 		public static RuntimePlatform platform
@@ -86,13 +84,11 @@ namespace UnityEngine
 
 		public static void OpenURL(string url)
 		{
-			openedUrls.Add(url);
 			Debug.Log("Application.OpenURL " + url);
 		}
 
 		public static void Quit()
 		{
-			quits++;
 			Debug.Log("Application.Quit");
 		}
 	}

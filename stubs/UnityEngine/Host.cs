@@ -283,8 +283,6 @@ namespace UnityEngine
 			SetQuality(3);
 			AudioListener.paused = false;
 			AudioListener.listenerVolume = 1;
-			Application.openedUrls.Clear();
-			Application.quits = 0;
 			AndroidJavaObject.calls.Clear();
 			AndroidJNI.attached = 0;
 			Seed(0);
@@ -342,7 +340,7 @@ namespace UnityEngine
 					Behaviour b = c as Behaviour;
 					if (now && !c.awoken)
 						Wake(c);
-					else if (c.awoken && b != null && b.enabled && tree[i].activeInHierarchy == now)
+					else if (c.awoken && b != null && b.enabled)
 						Send(c, now ? "OnEnable" : "OnDisable");
 				}
 			}
