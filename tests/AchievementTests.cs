@@ -101,12 +101,7 @@ public class AchievementTests : Game
 		Level(VerticalGating.GateType.SHIP, delegate {
 			for (int i = 0; i < 3; i++)
 				gates[i] = Portal(i * 10);
-			// The end gate locks its grips once the trial is over.
-			Gripable grip = Add<Gripable>("Grip");
-			grip.transform.parent = gates[1].transform;
-			grip.gripHold = grip.transform;
-			gates[1].leftGate = gates[1].rightGate = grip.transform;
-			gates[1].endTimeTrail = true;
+			EndTrial(gates[1]);
 			SharedSettings shared = Add<SharedSettings>("Shared");
 			shared.levelLoadWait = Add<AssetBundleWait>("Wait");
 			shared.rewards = Add<RewardsManager>("Rewards");

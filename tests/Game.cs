@@ -241,4 +241,14 @@ public abstract class Game : IDisposable
 		for (int i = 0; i < seconds * 2; i++)
 			Host.Frame(0.5f);
 	}
+
+	/// <summary>Makes a portal the time trial's end gate, with the grip it locks once the trial is over.</summary>
+	protected static void EndTrial(Gate gate)
+	{
+		Gripable grip = Add<Gripable>("Grip");
+		grip.transform.parent = gate.transform;
+		grip.gripHold = grip.transform;
+		gate.leftGate = gate.rightGate = grip.transform;
+		gate.endTimeTrail = true;
+	}
 }

@@ -51,11 +51,7 @@ public class RewardsTests : Game
 			track.gameObject.AddComponent<SoundTrackProgression>().mySoundtrack = track;
 			for (int i = 0; i < 2; i++)
 				gates[i] = Portal(i * 10);
-			Gripable grip = Add<Gripable>("Grip");
-			grip.transform.parent = gates[1].transform;
-			grip.gripHold = grip.transform;
-			gates[1].leftGate = gates[1].rightGate = grip.transform;
-			gates[1].endTimeTrail = true;
+			EndTrial(gates[1]);
 			StatHelperTimeTrails card = Add<StatHelperTimeTrails>("Card");
 			card.elapsedComplete = card.gateName = card.elapsedBest = card.goal = card.goalName = Add<TextMesh>("Text");
 			card.timeTrailEvent = Add<RomperEvent>("CardEvent");
