@@ -228,10 +228,10 @@ public class GateTests : Game
 			gates[1].tutorialIndex = 2;
 			preview = Add<GatePreview>("Preview");
 			preview.myEvent = unlock;
-			preview.start = Add<Transform>("From");
+			preview.start = new GameObject("From").transform;
 			preview.start.position = new Vector3(0, 30, 0);
 			preview.stop = gates[1].transform;
-			preview.lookAt = Add<Transform>("LookAt");
+			preview.lookAt = new GameObject("LookAt").transform;
 		});
 		Host.Frames(10, 0.05f);
 		TakeDoor(1);

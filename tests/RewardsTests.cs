@@ -106,8 +106,8 @@ public class RewardsTests : Game
 		Scene(0.3f, delegate {
 			Add<MenuListActions>("Lists");
 			MenuTint tint = Add<MenuTint>("Tint");
-			tint.move = tint.start = Add<Transform>("Slide");
-			tint.stop = Add<Transform>("Stop");
+			tint.move = tint.start = new GameObject("Slide").transform;
+			tint.stop = new GameObject("Stop").transform;
 			tint.myWait = Add<AssetBundleWait>("TintWait");
 			tint.highlightText = new Material((Shader)null);
 			tint.highlightTextColor = new Color[1];

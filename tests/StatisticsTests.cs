@@ -193,8 +193,8 @@ public class StatisticsTests : Game
 			Add<TintGroupManager>("Tints");
 			Add<MenuListActions>("Lists");
 			MenuTint tint = Add<MenuTint>("Tint");
-			tint.move = tint.start = Add<Transform>("Slide");
-			tint.stop = Add<Transform>("Stop");
+			tint.move = tint.start = new GameObject("Slide").transform;
+			tint.stop = new GameObject("Stop").transform;
 			tint.myWait = Add<AssetBundleWait>("Wait");
 			tint.highlightText = new Material((Shader)null);
 			tint.highlightTextColor = new Color[1];
