@@ -27,7 +27,8 @@ namespace UnityEngine
 			foreach (KeyValuePair<Object, Object> pair in new List<KeyValuePair<Object, Object>>(cloner.map))
 				if (pair.Key is Component && !(pair.Key is Transform))
 					cloner.CopyFields(pair.Key, pair.Value, pair.Key.GetType());
-			Host.Woken(copies);
+			foreach (Component c in copies)
+				Host.Added(c);
 			return copy;
 		}
 

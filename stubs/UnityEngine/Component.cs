@@ -128,11 +128,6 @@ namespace UnityEngine
 			get { return (Rigidbody)owner.Find(typeof(Rigidbody)); }
 		}
 
-		/// <summary>Runs when the component wakes (Unity's native Awake of built-in components).</summary>
-		internal virtual void EngineAwake()
-		{
-		}
-
 		internal void DestroyComponent()
 		{
 			if (this is Transform)

@@ -305,17 +305,10 @@ namespace UnityEngine
 			if (c.awoken)
 				return;
 			c.awoken = true;
-			c.EngineAwake();
 			Send(c, "Awake");
 			Behaviour b = c as Behaviour;
 			if (b != null && b.enabled && !c.destroyed && c.gameObject.activeInHierarchy)
 				Send(c, "OnEnable");
-		}
-
-		internal static void Woken(List<Component> copies)
-		{
-			foreach (Component c in copies)
-				Added(c);
 		}
 
 		internal static void ChangeActivation(GameObject root, Action change)

@@ -102,12 +102,6 @@ namespace UnityEngine
 			return Vector3.Divide(Quaternion.Inverse(localRot) * (p - localPos), localScl);
 		}
 
-		internal Vector3 TransformVector(Vector3 v)
-		{
-			Vector3 p = localRot * Vector3.Scale(localScl, v);
-			return parentTransform == null ? p : parentTransform.TransformVector(p);
-		}
-
 		internal Vector3 InverseTransformVector(Vector3 v)
 		{
 			Vector3 p = parentTransform == null ? v : parentTransform.InverseTransformVector(v);
