@@ -70,6 +70,11 @@ public class FallingBreakable : CUMonoBehaviour, Spawnable
 		return isAwake;
 	}
 	
+	// A parked crate stays asleep through the slow pass; only SpawnInSpace wakes it.
+	public override void WakeUp() 
+	{
+	}
+	
 	public bool RequiresForce() 
 	{
 		return spawnBlock;

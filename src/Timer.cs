@@ -60,8 +60,7 @@ public struct Timer{
 		
 		isRunning = !(goal == current);
 		
-		// Reaching the goal exactly does not trigger; it has to pass it.
-		if ((current*left) > (goal*left)){
+		if ((current*left) >= (goal*left)){
 			current = goal;
 			if (!shouldReset)
 				End();

@@ -117,9 +117,10 @@ public class CoinTests : Game
 			c = Spot("C", new Vector3(4, 8, 0), gateSwitch);
 			d = Spot("D", new Vector3(8, 8, 0), gateSwitch);
 		});
-		Host.Frames(2, 0.1f);
+		// The gate's start pass reactivates the four spots, one a frame; C and D stay bare.
+		Host.Frames(4, 0.1f);
 		Assert.Null(c.coin);
-		Assert.Equal(4, Count("NULL-COIN"));
+		Assert.Equal(8, Count("NULL-COIN"));
 
 		// A contact that is not the player's is ignored; a bare spot pays nothing but still sounds.
 		Host.Enter(a.collider, Add<BoxCollider>("Crate"));

@@ -5,8 +5,7 @@ using Xunit;
 /// <summary>J29 mini-games: AutoWall rounds on a MiniGameWall kept by MiniGameScoreBoard, Ninja's crate waves, Endless's recycled background.</summary>
 public class MiniGameTests : Game
 {
-	/// <summary>Not 0.03: a wave's fourth crate waits 0.03 s, and a timer that lands on 0 exactly never ends (src/Timer.cs:78).</summary>
-	const float dt = 0.035f;
+	const float dt = 0.03f;
 	static readonly Material on = new Material(null), off = new Material(null);
 	static readonly Vector3 parked = new Vector3(20, -20, 0);
 	Camera cam;
@@ -294,8 +293,8 @@ public class MiniGameTests : Game
 	}
 
 	/// <summary>
-	/// Checks the crates thrown (a parked one also wakes for a frame on the loop's slow pass): each draw of a wave is new,
-	/// so a side or bottom point takes one crate at most, the centre (draws 1 and 5) two.
+	/// Checks the crates thrown: each draw of a wave is new, so a side or bottom point takes one crate at most, the
+	/// centre (draws 1 and 5) two.
 	/// </summary>
 	static void Wave(FallingBreakable[] crates, Transform[] points, int count)
 	{
@@ -338,6 +337,12 @@ public class MiniGameTests : Game
 		Tap(cam, board.resetItem);
 		StartClock();
 		RunUntil(() => ninja.pull.isLock(), 20, dt);
+		// Through the loop's slow passes, every parked crate stays asleep and off the count.
+		for (int i = 0; i < 12; i++)
+		{
+			Host.Frame(dt);
+			Assert.Equal("0 left", board.count.text);
+		}
 		Wave(crates, points, 0);
 
 		Slot(0).wallSpot.GetComponent<Gripable>().isGrip = true;

@@ -40,7 +40,7 @@ public class StoreTests : Game
 	}
 
 	/// <summary>Base, the product manager with its pop-ups, the balance label and the menu input set.</summary>
-	void Store(TextAsset products, Action items)
+	void Store(TextAsset products, Action items, float firstFrame = 0.1f)
 	{
 		Host.Build(delegate {
 			BuildBase(VerticalGating.GateType.DOJO, false);
@@ -59,7 +59,7 @@ public class StoreTests : Game
 			cam = MenuInput(false);
 		});
 		Messenger<bool>.AddListener("showPauseMenu", delegate(bool on) { events.Add("pause " + on); });
-		Host.Frame(0.1f);
+		Host.Frame(firstFrame);
 	}
 
 	/// <summary>Taps the pop-up's button once it has slid in.</summary>
@@ -185,12 +185,16 @@ public class StoreTests : Game
 			}
 			restore = Button("Restore", new Vector3(0, 3, 10));
 			restore.AddComponent<VirtualStoreRestore>().myStore = store;
-		});
+		}, 0.25f);
 		Messenger.AddListener("purchase:noads", delegate { noAds++; });
 		Assert.Same(store, manager.store);
 		Assert.NotNull(SharedInfo.storeMenu);
 
-		RunUntil(() => packs[3].price.text == "$$$$", 15, 0.1f);
+		// The store's 1 s opening wait, run in four frames of 0.25 s, lands on its goal and opens it.
+		Host.Frames(2, 0.25f);
+		Assert.NotEqual("$$$$", packs[3].price.text);
+		Host.Frame(0.25f);
+		Assert.Equal("$$$$", packs[3].price.text);
 
 		// The billing stand-in answers unpaid: nothing is credited.
 		Tap(cam, packs[0]);
