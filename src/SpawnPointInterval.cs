@@ -25,6 +25,7 @@ public class SpawnPointInterval : LevelDataBehavior {
 
 	void Awake() {
 		myTransform = transform;
+		offswitch = GetComponent("OffSwitch") as OffSwitch;
 
 		timeInterval.Countdown(0.1f);		// Start initial delay.
 

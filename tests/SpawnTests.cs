@@ -69,7 +69,7 @@ public class SpawnTests : Game
 		Assert.Equal(drop, a.transform.position);
 		Assert.Equal(parked, b.transform.position);
 		Assert.Equal(0, spawner.lastSpawnedID);
-		Host.Frames(19, 0.05f);
+		Host.Frames(18, 0.05f);
 		Assert.Equal(parked, b.transform.position);
 		Host.Frame(0.05f);
 		Assert.Equal(drop, b.transform.position);
@@ -92,6 +92,32 @@ public class SpawnTests : Game
 		Host.Frames(10, 0.05f);
 		Assert.False(rotor.isAwake);
 		Assert.Equal(still, rotor.transform.rotation);
+	}
+
+	[Fact]
+	public void ASpawnerTheZoneSwitchesOffDropsNothing()
+	{
+		FallingBreakable a = null, b = null;
+		SpawnPointInterval spawner = null;
+		Collider zone = null;
+		Host.Build(delegate {
+			Focus();
+			a = Crate("CrateA");
+			b = Crate("CrateB");
+			spawner = Spawner("Switched", 8, false, false);
+			spawner.gameObject.AddComponent<BoxCollider>();
+			spawner.gameObject.AddComponent<OffSwitch>();
+			spawner.tag = "OFF-Check";
+			zone = Zone();
+		});
+		Host.Frames(30, 0.05f);
+		Assert.Equal(parked, a.transform.position);
+
+		Host.Enter(zone, spawner.collider);
+		RunUntil(() => a.transform.position == spawner.transform.position, 10, 0.05f);
+		Host.Exit(zone, spawner.collider);
+		Host.Frames(30, 0.05f);
+		Assert.Equal(parked, b.transform.position);
 	}
 
 	[Fact]
