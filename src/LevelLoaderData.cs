@@ -15,9 +15,8 @@ public class LevelLoaderData: MonoBehaviour, LevelData
 	
 	public LevelPrimitive GetPrimitive(){
 		
-		// Takes every GetLevelData in the scene, not only those under myFolder, and in no
-		// guaranteed order.
-		GetLevelData[] getLevel  = GameObject.FindObjectsOfType(typeof(GetLevelData)) as GetLevelData[];
+		// Takes only the GetLevelData under myFolder, the items CopyData clears and refills.
+		GetLevelData[] getLevel  = myFolder.GetComponentsInChildren<GetLevelData>();
 		
 		LevelLoaderPrimitive packageLevel = new LevelLoaderPrimitive();
 		packageLevel.levelName = levelName;

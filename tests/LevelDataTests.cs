@@ -76,6 +76,29 @@ public class LevelDataTests : Game
 		Assert.Equal(new Vector3(6, 8, 0), b.position);
 	}
 
+	static string[] Names(GameObject folder)
+	{
+		return System.Array.ConvertAll(folder.GetComponentsInChildren<GetLevelData>(), get => get.name);
+	}
+
+	[Fact]
+	public void TwoLoadersEachRestoreOnlyTheirOwnItems()
+	{
+		GameObject cliffs = new GameObject("Cliffs"), yard = new GameObject("Yard");
+		AllLevelsData all = null;
+		Host.Build(delegate {
+			GameObject[] library = { Prefab("Rock", null), Prefab("Tree", null) };
+			all = Add<AllLevelsData>("All");
+			all.load = new[] { Loader("Cliffs", cliffs, library), Loader("Yard", yard, library) };
+			Item(cliffs, "Rock 1", "Rock", new Vector3(1, 1, 0), Vector3.one);
+			Item(cliffs, "Tree 1", "Tree", new Vector3(2, 1, 0), Vector3.one);
+			Item(yard, "Tree 9", "Tree", new Vector3(9, 1, 0), Vector3.one);
+		});
+		all.CopyData(all.GetPrimitive());
+		Assert.Equal(new[] { "Rock 1", "Tree 1" }, Names(cliffs));
+		Assert.Equal(new[] { "Tree 9" }, Names(yard));
+	}
+
 	[Fact]
 	public void PatrolPistonAndCannonDataSurviveARestoreIntoAnEmptyFolder()
 	{
