@@ -62,7 +62,14 @@ public class AdsTests : Game
 		Pause(true);
 		Assert.Empty(AdMobPlugin.requests);
 
-		Host.Frames(2, 0.1f);
+		// More apps is hidden until Chartboost's cache answers, a frame after the request.
+		Host.Frame(0.1f);
+		Assert.Equal(1, ChartBoostAndroid.moreAppsCached);
+		Assert.False(more.GetComponent<BoxCollider>().enabled);
+		Host.Frame(0.1f);
+		Assert.True(more.GetComponent<BoxCollider>().enabled && more.renderer.enabled);
+		Tap(cam, more.transform);
+		Assert.Equal(1, ChartBoostAndroid.moreAppsShown);
 		Assert.True(Logged("CustomBuildManager OFFLINE build.xml"));
 		Assert.Equal(BuildInformation.AdPlatform.ADMOB, CustomBuildState.myBuild.ads);
 		Assert.Equal(BuildInformation.Monetization.AD, CustomBuildState.myBuild.payType);
@@ -73,8 +80,6 @@ public class AdsTests : Game
 		Assert.True(AdMobPlugin.bannerCreated);
 		Assert.Equal("pub-1", AdMobPlugin.publisherId);
 		Assert.True(Logged("Admob CreateBannerView ADMOB"));
-		Assert.Equal(1, ChartBoostAndroid.moreAppsCached);
-		Assert.False(more.GetComponent<BoxCollider>().enabled);
 		Assert.True(android != null);
 
 		// AdMob shows its banner outside play: at a pause, and hides it in play.

@@ -1,7 +1,7 @@
 // Stand-ins for the ad network plug-ins (AdMob, Adunion, Chartboost). No ads are shown here: each
 // records what it was asked (banner created, shown or hidden, interstitials cached or shown for
 // an ad point), so that a run can read it back. A cache request raises the matching "did cache"
-// event.
+// event on the host's next frame, as a network answers later.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -113,7 +113,7 @@ public static class ChartBoostAndroid
 	public static void cacheInterstitial(string location)
 	{
 		cached.Add(location);
-		ChartBoostAndroidManager.CachedInterstitial(location);
+		Host.Later(delegate { ChartBoostAndroidManager.CachedInterstitial(location); });
 	}
 
 	public static void showInterstitial(string location)
@@ -124,7 +124,7 @@ public static class ChartBoostAndroid
 	public static void cacheMoreApps()
 	{
 		moreAppsCached++;
-		ChartBoostAndroidManager.CachedMoreApps();
+		Host.Later(ChartBoostAndroidManager.CachedMoreApps);
 	}
 
 	public static void showMoreApps()

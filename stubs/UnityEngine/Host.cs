@@ -1,8 +1,9 @@
 // Stand-in for Unity's engine: the host's part of the player. It replaces Unity's player loop and
-// scene loading: building a scene (Awake after every object of it exists), the frame loop (Start,
-// FixedUpdate, Update, coroutines, animation and audio time, LateUpdate, end-of-frame destroys),
-// the messages found by name, the contacts that physics would report, and what the device sets
-// (touches, mouse, keys, screen, platform, quality). The start program and the tests drive it.
+// scene loading: building a scene (Awake after every object of it exists), the frame loop (plug-in
+// answers, Start, FixedUpdate, Update, coroutines, animation and audio time, LateUpdate,
+// end-of-frame destroys), the messages found by name, the contacts that physics would report, and
+// what the device sets (touches, mouse, keys, screen, platform, quality). The start program and
+// the tests drive it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,6 +20,7 @@ namespace UnityEngine
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
 		internal static List<AssetBundleRequest> requests = new List<AssetBundleRequest>();
 		static List<Component> pending = new List<Component>();
+		static List<Action> answers = new List<Action>();
 		static Dictionary<string, MethodInfo> messages = new Dictionary<string, MethodInfo>();
 		static Dictionary<string, Type> types = new Dictionary<string, Type>();
 		static int buildDepth;
@@ -28,6 +30,12 @@ namespace UnityEngine
 
 		/// <summary>Builds what scene `index` holds, for Application.LoadLevelAdditive(Async).</summary>
 		public static Action<int> sceneLoader;
+
+		/// <summary>A plug-in's answer, delivered at the start of the next frame, as a native callback would be.</summary>
+		public static void Later(Action answer)
+		{
+			answers.Add(answer);
+		}
 
 		/// <summary>Every line Debug.Log wrote.</summary>
 		public static List<string> log
@@ -89,6 +97,10 @@ namespace UnityEngine
 			Time.frameScale = Time.scale;
 			Time.elapsed += Time.deltaTime;
 			List<AssetBundleRequest> loading = new List<AssetBundleRequest>(requests);
+			List<Action> answering = new List<Action>(answers);
+			answers.Clear();
+			foreach (Action answer in answering)
+				answer();
 			RunStarts();
 			SendAll("FixedUpdate");
 			SendAll("Update");
@@ -266,6 +278,7 @@ namespace UnityEngine
 			coroutines.Clear();
 			requests.Clear();
 			pending.Clear();
+			answers.Clear();
 			buildDepth = 0;
 			sceneLoader = null;
 			Debug.log.Clear();
