@@ -565,7 +565,7 @@ public static class StatisticTracker {
 			if (display != null) {
 				if (levelType == LevelType.GATED || levelType == LevelType.REVISIT) {
 					if ( record != null) {
-						float sec = record.timePar - elapsed;
+						float sec = record.timePar - (((float)minutes * 60f) + elapsed);
 						if (sec < 0) sec = 0;
 						display.elapsedDisplay.text = 0 + ":" + RomperString.FloatToSeconds(sec);
 					}
@@ -934,7 +934,7 @@ public static class StatisticTracker {
 			if (levelType == LevelType.GATED || levelType == LevelType.REVISIT) {
 				GateRecord record = GetGateRecord(GetSceneLevel(currentLevel), currentGateIdx);
 				if ( record != null) {
-					float sec = record.timePar - elapsed;
+					float sec = record.timePar - (((float)minutes * 60f) + elapsed);
 					if (sec < 0) sec = 0;
 					if ( sec < 3 && !playedClock ) {
 						SharedInfo.audioMarket.PlayEffect(SharedInfo.mainPlayer, AudioEffect.AudioEffectType.CLOCK);

@@ -212,6 +212,11 @@ public class HudTests : Game
 		Host.Frames(40, 0.25f);
 		Assert.Equal("0:00.0", hud.elapsedDisplay.text);
 		Assert.Equal(1, clock.plays);
+		// Past a minute it counts the whole time, and so does the gate's end.
+		Host.Frames(220, 0.25f);
+		Assert.Equal("0:00.0", hud.elapsedDisplay.text);
+		Host.Enter(gates[1].collider, p);
+		Assert.Equal("0:00.0", hud.elapsedDisplay.text);
 	}
 
 	[Fact]
