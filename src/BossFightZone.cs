@@ -289,7 +289,7 @@ public class BossFightZone : CUMonoBehaviour
 				{
 					des.DestructableTrigger();
 				}
-				SetBeltSpeed(beltSpeedBase/2);
+				SetBeltSpeed(beltSpeedBase/2f);
 				for (int i = 0; i < bombSpawn.Length; i++)
 				{
 					if (i == randomDrop)
@@ -545,7 +545,7 @@ public class BossFightZone : CUMonoBehaviour
 	/// Belt 0 moves up and belt 1 moves down at the same speed. objectBelts must be at least as
 	/// long as belts. Calls before the start are ignored.
 	/// </summary>
-	private void SetBeltSpeed(int speed)
+	private void SetBeltSpeed(float speed)
 	{
 		if (!hasStarted)
 		{

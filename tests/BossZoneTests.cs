@@ -210,6 +210,12 @@ public class BossZoneTests : Game
 		Assert.Equal(1, Plays(1));
 
 		// Perched, a yell, two drops 2 s apart, the dangle clip, then up the centre for 4.5 s.
+		// A drop halves the belts, their treads and the scrolling texture.
+		RunUntil(() => boss.belts[0].move.y != 1, 400, dt);
+		Assert.Equal(new Vector3(0, 0.5f, 0), boss.belts[0].move);
+		Assert.Equal(new Vector3(0, -0.5f, 0), boss.belts[1].move);
+		Assert.Equal(0.5f, boss.objectBelts[1].data.tredSpeed);
+		Assert.Equal(0.5f, boss.uvUpdate.uvMaterials[0].timeScale);
 		RunUntil(() => boss.state == State.ATTACK_CENTER, 400, dt);
 		Assert.Equal(1, Plays(0));
 		Assert.Equal(new Vector3(0, -25, -9), boss.batTransform.localPosition);
