@@ -48,10 +48,10 @@ public class ChasePatrol : CUMonoBehaviour, RemoteTriggerReciever
 	
 	public override void CentralUpdate(float dt) 
 	{
-	
+		myPosition = myTransform.position;
 		if (offSwitch == null) 
 		{
-			// Gate switch is looked up lazily by height, using the last stored position.
+			// Gate switch is looked up lazily by height, at the current position.
 			offSwitch = SharedInfo.verticalGating.GetGateOffSwitch(myPosition.y);
 		}
 		// A home at the world origin counts as unset and is replaced by the current position.
@@ -65,7 +65,6 @@ public class ChasePatrol : CUMonoBehaviour, RemoteTriggerReciever
 			isAwake = false;
 			return;
 		}
-		myPosition = myTransform.position;
 		
 		// Runs once after spawn: falls back to the last grip as the target and restarts the patrol
 		// from here.

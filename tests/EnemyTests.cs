@@ -176,6 +176,26 @@ public class EnemyTests : Game
 	}
 
 	[Fact]
+	public void AChaserAboveTheFirstGateTakesItsOwnGatesSwitch()
+	{
+		Gate[] gates = new Gate[3];
+		ChasePatrol chaser = null;
+		Host.Build(delegate {
+			BuildBase(VerticalGating.GateType.DOJO, false);
+			for (int i = 0; i < 3; i++)
+				gates[i] = Portal(50 * i);
+			PatrolScript patrol = Add<PatrolScript>("Chaser");
+			patrol.transform.position = new Vector3(5, 75, 0);
+			patrol.data = new PatrolScriptPrimitive();
+			patrol.patrolPoints = new Transform[0];
+			chaser = patrol.gameObject.AddComponent<ChasePatrol>();
+			chaser.patrol = patrol;
+		});
+		Host.Frame(0.05f);
+		Assert.Same(gates[1].offswitch, chaser.offSwitch);
+	}
+
+	[Fact]
 	public void AKillZoneRespawnsOnlyThePlayer()
 	{
 		BoxCollider zone = null;
