@@ -218,10 +218,8 @@ public class MiniGameWall : CUMonoBehaviour
 			}
 		}
 		
-		// The cursor is only zeroed by Reset, so a third accepted limited item would index past
-		// the two-entry array.
 		limited[limitedCusror] = slot.myTransform.position;
-		limitedCusror++;
+		limitedCusror = (limitedCusror + 1) % limited.Length;
 		return true;
 	} 
 	

@@ -292,6 +292,31 @@ public class MiniGameTests : Game
 		Assert.Equal(parked, items[0].transform.position);
 	}
 
+	[Fact]
+	public void ThreeLimitedItemsFillAWall()
+	{
+		MiniGameWallSpotable[] spots = new MiniGameWallSpotable[3];
+		Host.Build(delegate {
+			BuildBase(VerticalGating.GateType.DOJO, false);
+			wall = Add<MiniGameWall>("Wall");
+			wall.slotParent = Point("Slots", wall.transform, 0, 0);
+			wall.spotParent = Point("Spots", wall.transform, 0, 0);
+			wall.hideSpot = Point("Hide", null, 20, -20);
+			for (int i = 0; i < 3; i++)
+			{
+				MiniGameWallSlot slot = At<MiniGameWallSlot>("Slot", wall.slotParent, 1, 5 + 3 * i);
+				slot.wallSpot = slot.transform;
+				spots[i] = At<MiniGameWallSpotable>("S" + i, wall.spotParent, 0, 0);
+				spots[i].statusType = MiniGameWallSlot.WallSlotStatus.LIMITED;
+			}
+		});
+		// As a mini-game starts its wall: set up, then a round.
+		wall.SetupWall();
+		wall.Reset();
+		Host.Frames(5, dt);
+		Assert.True(Array.TrueForAll(spots, spot => spot.spotted));
+	}
+
 	/// <summary>
 	/// Checks the crates thrown: each draw of a wave is new, so a side or bottom point takes one crate at most, the
 	/// centre (draws 1 and 5) two.
