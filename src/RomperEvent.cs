@@ -193,7 +193,7 @@ public class RomperEvent: CUMonoBehaviour
 			{
 				SharedInfo.singleLight.enabled = false;
 				effectLight.enabled = true;
-				// Keeps the scene light's intensity so the end-of-life restore can scale it.
+				// Keeps the scene light's intensity, to scale near the end and restore at Kill.
 				lightIntensity = SharedInfo.singleLight.intensity;
 			}
 			
@@ -226,6 +226,7 @@ public class RomperEvent: CUMonoBehaviour
 			if (effectLight != null)
 			{
 				SharedInfo.singleLight.enabled = true;
+				SharedInfo.singleLight.intensity = lightIntensity;
 				effectLight.enabled = false;
 			}
 			

@@ -100,6 +100,35 @@ public class EventTests : Game
 	}
 
 	[Fact]
+	public void ALightStealingEventGivesTheSceneLightBackAfterEachRun()
+	{
+		RomperEvent flash = null;
+		Light sceneLight = null;
+		Host.Build(delegate {
+			Add<CentralUpdate>("Loop").zeroFrameStart = 0;
+			Add<TintGroupManager>("Tints");
+			sceneLight = Add<Light>("SceneLight");
+			sceneLight.intensity = 0.8f;
+			sceneLight.transform.parent = Add<CameraScrolling>("Follow").transform;
+			flash = Add<RomperEvent>("Flash");
+			flash.lifeLength = 1;
+			flash.repeatable = true;
+			flash.doesStealLight = true;
+			flash.effectLight = flash.gameObject.AddComponent<Light>();
+		});
+		Host.Frame(0.3f);
+		for (int run = 0; run < 2; run++)
+		{
+			flash.SpawnInSpace(Vector3.zero);
+			Assert.False(sceneLight.enabled);
+			Host.Frames(5, 0.3f);
+			Assert.False(flash.isAwake);
+			Assert.True(sceneLight.enabled);
+			Assert.Equal(0.8f, sceneLight.intensity);
+		}
+	}
+
+	[Fact]
 	public void ABackgroundTriggerPlaysOnceAndOnlyForThePlayer()
 	{
 		Scene();
