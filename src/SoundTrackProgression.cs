@@ -43,7 +43,8 @@ public class SoundTrackProgression : MonoBehaviour
 	void Unstick ()
 	{
 		stuckTimer.Reset ();
-		if (mySoundtrack.currentLoop == stuckTrack || mySoundtrack.UpdateProgress (myTransform.position.y)) {
+		bool newMark = mySoundtrack.UpdateProgress (myTransform.position.y);
+		if (newMark || mySoundtrack.currentLoop == stuckTrack) {
 			mySoundtrack.QueueProgress ();
 		}
 	}

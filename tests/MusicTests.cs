@@ -130,16 +130,20 @@ public class MusicTests : Game
 		RunUntil(() => track.currentLoop == 3, 50, 0.1f);
 		Assert.True(track.time < 0.8f);
 
-		// A gate leaves the stuck loop for the loop of the height, even with no height gained.
-		Gate(0);
+		// A gate leaves the stuck loop for the loop of its height, and again with no height gained.
+		Gate(90);
 		Host.Frame(0.1f);
-		Assert.Equal(0, track.currentLoop);
+		Assert.Equal(2, track.currentLoop);
+		RunUntil(() => track.currentLoop == 3, 120, 0.1f);
+		Gate(90);
+		Host.Frame(0.1f);
+		Assert.Equal(2, track.currentLoop);
 		// A gate at the same height queues nothing; neverStuck (a boss zone) keeps the stuck loop away.
-		Gate(0);
+		Gate(90);
 		SoundTrackProgression.neverStuck = true;
 		Host.Frames(120, 0.1f);
-		Assert.Equal(0, track.currentLoop);
-		Assert.Equal(2, Source(0).plays);
+		Assert.Equal(2, track.currentLoop);
+		Assert.Equal(2, Source(2).plays);
 	}
 
 	[Fact]
