@@ -88,6 +88,12 @@ public class AdManager : MonoBehaviour
 		
 		Messenger.RemoveListener("purchase:noads", Disable);
 		
+		// The no-ads purchase takes down a banner that is up.
+		if (purchaseNoAds && initAds)
+		{
+			HideAds();
+		}
+		
 		// Unregistering also shows an exit ad if ads are still allowed.
 		if (!purchaseNoAds && !blockAds)
 		{

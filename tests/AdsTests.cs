@@ -93,12 +93,16 @@ public class AdsTests : Game
 		Pause(false);
 		Assert.False(AdMobPlugin.bannerVisible);
 
-		// The no-ads purchase stops every ad point, with no exit ad.
+		// The no-ads purchase, out of play, takes the banner down and stops every ad point, with no exit ad.
+		Messenger<bool>.Invoke("game:on", false);
 		PlayerPrefs.SetInt("NoAds", 1);
 		Messenger.Invoke("purchase:noads");
+		Assert.False(AdMobPlugin.bannerVisible);
+		Messenger<bool>.Invoke("game:on", true);
 		Pause(true);
+		Pause(false);
 		Messenger<bool>.Invoke("game:on", false);
-		Assert.Equal(2, AdMobPlugin.requests.Count);
+		Assert.Equal(3, AdMobPlugin.requests.Count);
 		Assert.False(AdMobPlugin.bannerVisible);
 	}
 
