@@ -50,7 +50,8 @@ public class AudioFade : MonoBehaviour {
 			if (state) {
 				vol = 1 - vol;
 			}
-			mySource.volume = vol * myGoalVolume;
+			// Muted music stays silent while it fades.
+			mySource.volume = SoundTrack.MUTE ? 0 : vol * myGoalVolume;
 		}
 	}
 }

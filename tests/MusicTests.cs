@@ -77,17 +77,17 @@ public class MusicTests : Game
 		Assert.True(Source(1).isPlaying);
 		Assert.Equal(1, Source(1).volume, 3);
 
+		// Muted as the next gate comes, the loop that fades in stays silent until unmuted.
 		Gate(90);
-		Host.Frames(7, 0.1f);
-		Assert.Equal(2, track.currentLoop);
-		Assert.False(Source(0).isPlaying);
-		Assert.False(Source(1).isPlaying);
-		Assert.Equal(1, Source(2).volume, 3);
-
 		Tap(cam, muteMusic);
 		Assert.True(SoundTrack.MUTE);
 		Assert.Equal(0, Source(2).volume);
 		Assert.Same(on, muteMusic.button.sharedMaterial);
+		Host.Frames(7, 0.1f);
+		Assert.Equal(2, track.currentLoop);
+		Assert.False(Source(0).isPlaying);
+		Assert.False(Source(1).isPlaying);
+		Assert.Equal(0, Source(2).volume);
 		Tap(cam, muteMusic);
 		Assert.False(SoundTrack.MUTE);
 		Assert.Equal(1, Source(2).volume, 3);
