@@ -95,7 +95,7 @@ public class GenericAssetBundleLoader : MonoBehaviour {
 		Debug.Log("StartLoad "+assetBundleName);
 	
 		foreach (GenericAssetBundleInstruction myInstruction in myQueue) {
-			if (myInstruction.assetBundleName.IndexOf(assetBundleName) == 0) {
+			if (myInstruction.assetBundleName == assetBundleName) {
 				Debug.Log("Double "+assetBundleName);
 				if (!(listenerIn is GenericABListener)) {
 					myInstruction.listener.Add(listenerIn);

@@ -176,6 +176,27 @@ public class CustomizationTests : Game
 	}
 
 	[Fact]
+	public void PagesWhoseNamesShareAStartEachLoadTheirOwnBundle()
+	{
+		string root = Path.Combine(Path.GetTempPath(), "j19-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Path.Combine(root, "AssetBundles"));
+		File.WriteAllText(Path.Combine(root, "AssetBundles", "capes"), "CapeRed\nCapeBlue\n");
+		File.WriteAllText(Path.Combine(root, "AssetBundles", "capes2"), "CapeGold\n");
+		Host.SetDataPath(Path.Combine(root, "Data"));
+		PlayerPrefs.SetInt("Hats.item", 1);
+		Scene(delegate {
+			AssetBundlePage preloaded = Page("capes2", false, "CapeGold");
+			preloaded.preload = true;
+			hats.pages = new AssetBundlePage[] { Page("capes", false, "CapeRed", "CapeBlue"), preloaded };
+		});
+		RunUntil(() => hats.pages[0].bundle != null, 10, 0.1f);
+		Loaded();
+		Assert.Equal("CapeBlue(Clone)", Worn());
+		Assert.Equal("capes", hats.pages[0].bundle.name);
+		Directory.Delete(root, true);
+	}
+
+	[Fact]
 	public void ASavedHatGoesOnAChosenBodyAndTheHatTabTakesOverNextAndPrev()
 	{
 		PlayerPrefs.SetInt("Hats.item", 2);
