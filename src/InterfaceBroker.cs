@@ -108,7 +108,7 @@ public class InterfaceBroker : CUMonoBehaviour {
 			ray = UserInterfaceCamera.ScreenPointToRay( checkPosition );
 		 	if (Physics.Raycast( ray, out hit, 100))
     		{	
-				UserInterfaceItem interact = (UserInterfaceItem)broker.MatchCollider( hit.collider, hit.point);
+				UserInterfaceItem interact = (UserInterfaceItem)broker.MatchColliderSafe( hit.collider );
 				if(interact != null)
 				{
 					interact.SendAction( actionType, hit.point, myTouch.delta );

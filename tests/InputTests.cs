@@ -142,6 +142,7 @@ public class InputTests : Game
 	{
 		Dragable knob = null;
 		PlayAudioSource slot = null;
+		Transform spare = null;
 		Host.Build(delegate {
 			knob = Button("Knob", new Vector3(0, 0, 10)).AddComponent<Dragable>();
 			knob.tag = "Drag";
@@ -155,6 +156,8 @@ public class InputTests : Game
 			slot.transform.position = new Vector3(3, 0, 11);
 			slot.selectedAudio = slot.gameObject.AddComponent<AudioSource>();
 			slot.activatedAudio = new GameObject("Drop").AddComponent<AudioSource>();
+			spare = Make("Spare", typeof(BoxCollider), typeof(DragNode)).transform;
+			spare.position = new Vector3(-3, 0, 11);
 		});
 		Host.Frame(0.03f);
 		Drag(cam, TouchPhase.Began, new Vector3(0, 0, 10));
@@ -175,8 +178,9 @@ public class InputTests : Game
 		Assert.Equal(1, slot.activatedAudio.plays);
 		Assert.InRange(knob.transform.position.x, 2.9f, 3);
 
-		// After recoverDelay it slides home.
-		Host.Frames(30, 0.03f);
+		// After recoverDelay it slides home, while a finger rests on a spare slot, which the broker does not hold.
+		for (int i = 0; i < 30; i++)
+			Drag(cam, i == 0 ? TouchPhase.Began : TouchPhase.Moved, spare.position);
 		Assert.True(knob.transform.position.x <= 0.1f);
 	}
 
