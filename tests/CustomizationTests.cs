@@ -100,6 +100,17 @@ public class CustomizationTests : Game
 		return page;
 	}
 
+	/// <summary>A temporary data path whose AssetBundles folder holds each bundle (its name, then its items); returns the root.</summary>
+	static string BundleFolder(params string[] bundles)
+	{
+		string root = Path.Combine(Path.GetTempPath(), "j19-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Path.Combine(root, "AssetBundles"));
+		for (int i = 0; i < bundles.Length; i += 2)
+			File.WriteAllText(Path.Combine(root, "AssetBundles", bundles[i]), bundles[i + 1]);
+		Host.SetDataPath(Path.Combine(root, "Data"));
+		return root;
+	}
+
 	string Worn()
 	{
 		return player.equip.nodes[1].equipped.name;
@@ -149,10 +160,7 @@ public class CustomizationTests : Game
 	[Fact]
 	public void PrevBeforeTheFirstItemLoadsTheLastPageAndTapsWhileLoadingAreIgnored()
 	{
-		string root = Path.Combine(Path.GetTempPath(), "j19-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(Path.Combine(root, "AssetBundles"));
-		File.WriteAllText(Path.Combine(root, "AssetBundles", "caps"), "CapA\nCapB\n");
-		Host.SetDataPath(Path.Combine(root, "Data"));
+		string root = BundleFolder("caps", "CapA\nCapB\n");
 		Scene(delegate {
 			hats.pages = new AssetBundlePage[] { hats.pages[0], Page("caps", false, "CapA", "CapB") };
 		});
@@ -178,11 +186,7 @@ public class CustomizationTests : Game
 	[Fact]
 	public void PagesWhoseNamesShareAStartEachLoadTheirOwnBundle()
 	{
-		string root = Path.Combine(Path.GetTempPath(), "j19-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(Path.Combine(root, "AssetBundles"));
-		File.WriteAllText(Path.Combine(root, "AssetBundles", "capes"), "CapeRed\nCapeBlue\n");
-		File.WriteAllText(Path.Combine(root, "AssetBundles", "capes2"), "CapeGold\n");
-		Host.SetDataPath(Path.Combine(root, "Data"));
+		string root = BundleFolder("capes", "CapeRed\nCapeBlue\n", "capes2", "CapeGold\n");
 		PlayerPrefs.SetInt("Hats.item", 1);
 		Scene(delegate {
 			AssetBundlePage preloaded = Page("capes2", false, "CapeGold");
