@@ -111,12 +111,14 @@ public class PlayerTests : Game
 	NinjaController hero;
 	Gripable wallA, wallB;
 
-	void Start()
+	void Start(System.Action scene = null)
 	{
 		Host.Build(delegate {
 			hero = BuildPlayerSet(1, false);
 			wallA = Wall("WallA", new Vector3(1, 0, 0), GripType.LEFT);
 			wallB = Wall("WallB", new Vector3(5.5f, 3.4f, 0), GripType.RIGHT);
+			if (scene != null)
+				scene();
 		});
 		Host.Frame(0.05f);
 		hero.Show(new Vector3(1.5f, 0, 0));
@@ -162,6 +164,38 @@ public class PlayerTests : Game
 		Near(new Vector3(4.9f, 15.56f * 0.22f, 0), hero.transform.position);
 		Assert.Equal(Vector3.zero, hero.motion.velocity);
 		Assert.Equal(11f, hero.motion.terminalVelocity);
+	}
+
+	[Fact]
+	public void AFlipHoldTurnsItsBlockUpForTheGripAndDownOnceTheHeroDropsBelow()
+	{
+		Transform part = null;
+		GripFlip flip = null;
+		Start(delegate {
+			flip = Make("Flip", typeof(Animation)).AddComponent<GripFlip>();
+			flip.grip = wallB;
+			flip.gripTransform = wallB.transform;
+			flip.impact = flip.GetComponent<Animation>();
+			foreach (string name in new[] { "Land_Top", "Loop" })
+				flip.impact.AddClip(new AnimationClip(name, 1, WrapMode.Loop));
+			part = Child<Transform>(wallB.gameObject, "Part");
+			part.localPosition = new Vector3(0, 1, 0);
+		});
+		// Start turns the block half over, face down.
+		Near(new Vector3(5.5f, 2.4f, 0), part.position);
+
+		Drag(new Vector2(100, 400), new Vector2(180, 480));
+		Host.Frames(4, 0.05f);
+		Host.Enter(hero.collider, wallB.collider);
+		Host.Frames(12, 0.05f);
+		Assert.True(flip.faceUp && hero.isGrip);
+		Near(new Vector3(5.5f, 4.4f, 0), part.position);
+
+		// Launched down and left, the hero drops below the hold and it turns back down.
+		Drag(new Vector2(180, 480), new Vector2(100, 400));
+		Host.Frames(14, 0.05f);
+		Assert.False(flip.faceUp);
+		Near(new Vector3(5.5f, 2.4f, 0), part.position);
 	}
 
 	[Fact]

@@ -285,6 +285,13 @@ namespace UnityEngine
 			return q;
 		}
 
+		/// <summary>Unity keeps a Transform's rotation at unit length.</summary>
+		internal static Quaternion Normalize(Quaternion q)
+		{
+			float n = (float)Math.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
+			return new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
+		}
+
 		internal static Quaternion Inverse(Quaternion q)
 		{
 			float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;

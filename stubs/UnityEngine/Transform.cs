@@ -1,7 +1,7 @@
 // Stand-in for Unity's engine: Transform, the position, rotation and scale of a GameObject in a
 // parent/child hierarchy. It replaces Unity's native transform hierarchy, with Unity's
 // conventions: left-handed, Euler angles in degrees applied Z, X, Y, and RotateAround /
-// RotateAroundLocal taking radians.
+// RotateAroundLocal taking radians; a rotation set on it is kept at unit length.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -24,7 +24,7 @@ namespace UnityEngine
 		public Quaternion localRotation
 		{
 			get { return localRot; }
-			set { localRot = value; }
+			set { localRot = Quaternion.Normalize(value); }
 		}
 
 		public Vector3 localScale
@@ -42,7 +42,7 @@ namespace UnityEngine
 		public Quaternion rotation
 		{
 			get { return parentTransform == null ? localRot : parentTransform.rotation * localRot; }
-			set { localRot = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
+			set { localRot = Quaternion.Normalize(parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value); }
 		}
 
 		internal Vector3 lossyScale
