@@ -32,7 +32,7 @@ public class ArcRotateOnY : CUMonoBehaviour {
 		
 		// Exponential decay of both shine speeds: each frame removes dt * slowShine of the current
 		// value, so they approach zero but never change sign.
-		uvupdate.shineSpeed[0] -= (dt * uvupdate.shineSpeed[0] * slowShine);
-		uvupdate.shineSpeed[1] -= (dt * uvupdate.shineSpeed[1] * slowShine);
+		uvupdate.shiners[0].shineSpeed -= (dt * uvupdate.shiners[0].shineSpeed * slowShine);
+		uvupdate.shiners[1].shineSpeed -= (dt * uvupdate.shiners[1].shineSpeed * slowShine);
 	}
 }

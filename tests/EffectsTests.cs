@@ -239,4 +239,28 @@ public class EffectsTests : Game
 		Host.Frames(10, 0.1f);
 		Grey(0, tinted.color);
 	}
+
+	[Fact]
+	public void TheArcSlowsTheShinersThatTheUVUpdateShines()
+	{
+		UVUpdate uv = null;
+		Host.Build(delegate {
+			Add<CentralUpdate>("Loop").zeroFrameStart = 0;
+			uv = Add<UVUpdate>("UV");
+			uv.uvMaterials = new UVUpdateMat[0];
+			uv.shineMat = new Material[0];
+			uv.AllAtOnce = true;
+			uv.shiners = new ShineMat[] { new ShineMat(), new ShineMat() };
+			uv.shiners[0].shineSpeed = 2;
+			uv.shiners[1].shineSpeed = -1;
+			foreach (ShineMat shiner in uv.shiners)
+				shiner.shineMat = new Material(Shader.Find("Shine"));
+			Add<ArcRotateOnY>("Arc");
+		});
+		Host.Frames(50, 0.02f);
+		// Each frame takes 0.02 * 0.4 of the speed away.
+		Assert.Equal(1.335f, uv.shiners[0].shineSpeed, 2);
+		Assert.Equal(-0.668f, uv.shiners[1].shineSpeed, 2);
+		Assert.True(uv.shiners[0].shineTime < 1.9f);
+	}
 }
