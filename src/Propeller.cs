@@ -189,12 +189,12 @@ public class Propeller : CUMonoBehaviour, RemoteTriggerReciever,Spawnable
 		//We are off.
 		isAwake = false;
 		
-		//We fall away.
+		//Our load falls from where it is, then we fall away.
+		if (carryable != null && carryable.load != null)
+			carryable.load.Fall();
 		myTransform.position = new Vector3(0,-20,0);
 		mode = PropellerMode.OFF;
 		
-		if (carryable != null && carryable.load != null)
-			carryable.load.Fall();
 		patrol.manualOff = true;
 	}
 	

@@ -195,6 +195,77 @@ public class EnemyTests : Game
 		Assert.Same(gates[1].offswitch, chaser.offSwitch);
 	}
 
+	/// <summary>A spawner just above the screen: y 5 with the focus at y 0, 6 high.</summary>
+	static SpawnPointInterval Spawner(string name, string type)
+	{
+		SpawnPointInterval spawner = Add<SpawnPointInterval>(name);
+		spawner.transform.position = new Vector3(5, 5, 0);
+		spawner.data = new SpawnPointPrimitive { spawnType = type, setTimeInterval = 100 };
+		spawner.pack = new SpawnPack();
+		return spawner;
+	}
+
+	[Fact]
+	public void APropellerBlockedWhileGrippedDropsItsRoosterFromWhereItWas()
+	{
+		Propeller propeller = null;
+		Transform rooster = null;
+		Gripable grip = null;
+		Effect smoke = null;
+		BlockingObstacle blocker = null;
+		Start(delegate {
+			Add<VerticalFocus>("Focus").cameraHeight = 6;
+			smoke = Add<Effect>("Smoke");
+			smoke.type = Effect.EffectType.SMOKE;
+			smoke.lifeLength = 1;
+			smoke.particles = new SubEffectParticle[0];
+			smoke.nested = new SubEffectNested[0];
+			blocker = Make("Blocker", typeof(BoxCollider)).AddComponent<BlockingObstacle>();
+
+			GameObject r = Make("Rooster", typeof(CarryCase), typeof(Attackable), typeof(Animation));
+			// Its folder is off the screen, so its spawn makes no smoke.
+			r.transform.parent = new GameObject("Folder").transform;
+			r.transform.parent.position = new Vector3(0, 30, 0);
+			RoboRooster robo = r.AddComponent<RoboRooster>();
+			robo.attackable = r.GetComponent<Attackable>();
+			robo.display = r.GetComponent<Animation>();
+			robo.display.AddClip(new AnimationClip("Loop", 1, WrapMode.Loop));
+			rooster = r.transform;
+
+			GameObject p = Make("Propeller", typeof(BoxCollider), typeof(Attackable), typeof(Animation));
+			p.tag = "Attackable";
+			p.transform.position = new Vector3(5, 5, 0);
+			propeller = p.AddComponent<Propeller>();
+			propeller.patrol = p.AddComponent<PatrolScript>();
+			propeller.patrol.data = new PatrolScriptPrimitive();
+			propeller.display = p.GetComponent<Animation>();
+			propeller.display.AddClip(new AnimationClip("Propeller_FlyLoop", 1, WrapMode.Loop));
+			propeller.carryNode = new GameObject("CarryNode").transform;
+			propeller.carryNode.parent = p.transform;
+			propeller.carryNode.localPosition = new Vector3(0, -1, 0);
+			grip = PlayerTests.Wall("Grip", new Vector3(5, 3.5f, 0), GripType.BOTTOM);
+			grip.transform.parent = p.transform;
+			propeller.grip = grip;
+			propeller.spawnPoint = Spawner("RoosterSpawn", "RoboRooster");
+			Spawner("PropellerSpawn", "Propeller");
+		});
+		Assert.True(propeller.isAwake);
+		PlayerTests.Near(new Vector3(5, 4, 0), rooster.position);
+
+		// The hero grips the propeller from below, and it rises with the rooster.
+		Host.Frames(4, 0.05f);
+		Host.Enter(hero.collider, grip.collider);
+		Assert.True(grip.isGrip);
+		Host.Frame(0.05f);
+		Vector3 carried = rooster.position;
+		Assert.True(carried.y > 4);
+		Host.Enter(blocker.collider, propeller.collider);
+		Host.Frame(0.05f);
+		Assert.Equal(carried, smoke.transform.position);
+		PlayerTests.Near(new Vector3(0, -20, 0), rooster.position);
+		PlayerTests.Near(new Vector3(0, -20, 0), propeller.transform.position);
+	}
+
 	[Fact]
 	public void AKillZoneRespawnsOnlyThePlayer()
 	{
