@@ -54,11 +54,12 @@ public class RetractingSpikes : CUMonoBehaviour
 						offswitch = SharedInfo.verticalGating.GetGateOffSwitch(aggressor.myTransform.position.y);
 				}
 				
-				// Colliders are only written when they differ from the switch state.
-				if(collider.enabled != !offswitch.OFF || (magnet != null && magnet.enabled != !offswitch.OFF)){	//What could possibly go wrong?
+				// Colliders are only written when they differ from the switch state. The magnet
+				// also stays off while an enemy hides the spikes.
+				if(collider.enabled != !offswitch.OFF || (magnet != null && magnet.enabled != (!offswitch.OFF && hideObject == null))){
 						collider.enabled = !offswitch.OFF;			
 						if(magnet != null){
-								magnet.enabled = !offswitch.OFF;
+								magnet.enabled = !offswitch.OFF && hideObject == null;
 						}				
 						isAwake = !offswitch.OFF;
 				}				

@@ -261,4 +261,45 @@ public class HazardTests : Game
 		Host.Enter(spot.collider, player);
 		Assert.False(spot.gameObject.active);
 	}
+
+	[Fact]
+	public void RetractingSpikesKeepTheirMagnetOffWhileTheEnemyThatHidThemIsInside()
+	{
+		RetractingSpikes spikes = null;
+		Collider section = null, enemy = null;
+		Host.Build(delegate {
+			Markets();
+			section = Make("Section", typeof(BoxCollider), typeof(OffSwitch)).collider;
+			section.tag = "OFF-Check";
+			GameObject go = Make("Spikes", typeof(BoxCollider), typeof(PassiveAggressor));
+			Hazard(go, 1);
+			spikes = go.AddComponent<RetractingSpikes>();
+			spikes.retractionDistance = 2;
+			spikes.retractionTime = 0.5f;
+			spikes.retracableSpikes = new GameObject("Blades").transform;
+			spikes.magnet = Add<BoxCollider>("Magnet");
+			spikes.offswitch = section.GetComponent<OffSwitch>();
+			enemy = Add<BoxCollider>("Enemy");
+			enemy.tag = "Enemy";
+		});
+		Host.Frame(0.05f);
+		Host.Enter(zone, section);
+		Host.Frames(10, 0.05f);
+		Assert.True(spikes.magnet.enabled);
+
+		Host.Enter(spikes.collider, enemy);
+		Host.Frames(3, 0.05f);
+		Assert.False(spikes.magnet.enabled);
+		Host.Exit(spikes.collider, enemy);
+		Host.Frame(0.05f);
+		Assert.True(spikes.magnet.enabled);
+
+		// The section's switch still turns the magnet off and back on.
+		Host.Exit(zone, section);
+		Host.Frame(0.05f);
+		Assert.False(spikes.magnet.enabled);
+		Host.Enter(zone, section);
+		Host.Frames(10, 0.05f);
+		Assert.True(spikes.magnet.enabled);
+	}
 }
