@@ -97,6 +97,7 @@ public class NinjaController : CUMonoBehaviour, Attacker
         stomp = new AttackPack();
         stomp.attackType = AttackPack.AttackType.STOMP;
         stomp.damage = 2;
+        currentHitPoints = hitPoints;
         boostTime.Countdown(boostDuration);
 
         SharedInfo.mainPlayer = transform.position;

@@ -125,6 +125,23 @@ public class EnemyTests : Game
 	}
 
 	[Fact]
+	public void TheFirstLifeHasAllItsHitPoints()
+	{
+		Host.Build(delegate {
+			hero = PlayerTests.BuildPlayerSet(2, true);
+			GameObject b = Make("EnemyB", typeof(BoxCollider));
+			b.tag = "Enemy";
+			enemy = b.AddComponent<PassiveAggressor>();
+			enemy.attackPack = new AttackPack { damage = 1, attackDir = new Vector3(1, 0, 0) };
+		});
+		Host.Frame(0.05f);
+		hero.Show(new Vector3(1.5f, 0, 0));
+		Host.Enter(hero.collider, enemy.collider);
+		Host.Frames(20, 0.05f);
+		Assert.False(hero.hidePlayer);
+	}
+
+	[Fact]
 	public void ACannonFiresAndAStompOnItCountsOnceWhileItIsDown()
 	{
 		Cannon cannon = null;
