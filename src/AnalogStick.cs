@@ -153,7 +153,7 @@ public class AnalogStick : JumpController
 				// A second finger only counts toward touchCount; the first finger keeps control.
 				if (fingerId != -1) {
 					touchCount ++;
-					break;
+					continue;
 				}
 				fingerId = eye.fingerId;
 				

@@ -222,4 +222,30 @@ public class InputTests : Game
 		Touch(TouchPhase.Ended, 100, 150);
 		Assert.True(stick.isRipe);
 	}
+
+	static void Fingers(params Touch[] touches)
+	{
+		Host.Touches(touches);
+		Host.Frame(0.05f);
+	}
+
+	[Fact]
+	public void AFingerLandingAsTheStickFingerLiftsDoesNotHideTheRelease()
+	{
+		AnalogStick stick = null;
+		Host.Build(delegate {
+			stick = Add<AnalogStick>("Stick");
+			MenuInput(true);
+		});
+		Host.Frame(0.05f);
+		Touch(TouchPhase.Began, 100, 100);
+		Touch(TouchPhase.Ended, 100, 100);
+		// Finger 1 lands while the stick sleeps; finger 2 takes the woken stick, later in the table.
+		Fingers(new Touch(1, TouchPhase.Began, new Vector2(300, 100), Vector2.zero));
+		stick.Reset();
+		Fingers(new Touch(1, TouchPhase.Ended, new Vector2(300, 100), Vector2.zero), new Touch(2, TouchPhase.Began, new Vector2(100, 100), Vector2.zero));
+		// Finger 3 takes finger 1's freed place, ahead of finger 2's release.
+		Fingers(new Touch(3, TouchPhase.Began, new Vector2(300, 100), Vector2.zero), new Touch(2, TouchPhase.Ended, new Vector2(100, 150), Vector2.zero));
+		Assert.True(stick.isRipe);
+	}
 }
