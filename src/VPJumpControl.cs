@@ -231,12 +231,12 @@ public class VPJumpControl : JumpController
         {
             if (current.phase == TouchPhase.Began)
             {
-                // A second finger while one is tracked is only counted, and the break skips every
-                // later touch in this frame.
+                // A second finger while one is tracked is only counted; the later touches in this
+                // frame are still read.
                 if (this.fingerId != -1)
                 {
                     this.touchCount++;
-                    break;
+                    continue;
                 }
                 this.fingerId = current.fingerId;
                 this.touchCount++;

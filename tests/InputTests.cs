@@ -248,4 +248,27 @@ public class InputTests : Game
 		Fingers(new Touch(3, TouchPhase.Began, new Vector2(300, 100), Vector2.zero), new Touch(2, TouchPhase.Ended, new Vector2(100, 150), Vector2.zero));
 		Assert.True(stick.isRipe);
 	}
+
+	[Fact]
+	public void AFingerLandingAsTheVirtualPadFingerLiftsDoesNotHideTheRelease()
+	{
+		VPJumpControl pad = null;
+		LevelSettings level = null;
+		Host.Build(delegate {
+			Add<SharedSettings>("Shared").levelLoadWait = Add<AssetBundleWait>("Wait");
+			Add<CharacterAudio>("Voice");
+			level = Add<LevelSettings>("Level");
+			PlayerStandIn();
+			pad = Add<VPJumpControl>("Pad");
+			pad.pullBackThreshold = 1000;
+			MenuInput(true);
+		});
+		// Finger 0 lands before the game is on; finger 1 takes the pad, later in the table.
+		Fingers(new Touch(0, TouchPhase.Began, new Vector2(300, 100), Vector2.zero));
+		level.gameOn = true;
+		Fingers(new Touch(0, TouchPhase.Ended, new Vector2(300, 100), Vector2.zero), new Touch(1, TouchPhase.Began, new Vector2(100, 100), Vector2.zero));
+		// Finger 2 takes finger 0's freed place, ahead of finger 1's release.
+		Fingers(new Touch(2, TouchPhase.Began, new Vector2(300, 100), Vector2.zero), new Touch(1, TouchPhase.Ended, new Vector2(100, 150), Vector2.zero));
+		Assert.True(pad.isRipe);
+	}
 }
