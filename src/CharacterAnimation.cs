@@ -62,8 +62,12 @@ public class CharacterAnimation : CUMonoBehaviour
 		if (trail == null) {
 			trail = GetComponentInChildren (typeof(ParticleEmitter)) as ParticleEmitter;
 		}
-		// Listeners are added in Awake but removed in OnDisable, so re-enabling the object does
-		// not add them back.
+	}
+	
+	// Listeners are added in OnEnable and removed in OnDisable, so re-enabling the object adds
+	// them back.
+	void OnEnable ()
+	{
 		Messenger<int>.AddListener ("customized", Customized);
 		Messenger<bool>.AddListener ("customizedOn", CustomizedOn);		
 		Messenger<float>.AddListener ("rotateBySwipe", PedestalRotate);		

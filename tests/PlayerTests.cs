@@ -272,6 +272,17 @@ public class PlayerTests : Game
 	}
 
 	[Fact]
+	public void TheHeroStillTurnsOnThePedestalAfterItsRigIsSwitchedOffAndOn()
+	{
+		Start();
+		GameObject rig = SharedInfo.sharedSettings.playerAnimation.gameObject;
+		rig.active = false;
+		rig.active = true;
+		Messenger<float>.Invoke("rotateBySwipe", 1);
+		Assert.Equal(0.479f, rig.transform.rotation.y, 3);
+	}
+
+	[Fact]
 	public void AnUnloadedPointControlNoLongerAnswersPauses()
 	{
 		PointControl point = null;
