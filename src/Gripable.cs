@@ -46,7 +46,7 @@ public class Gripable : BrokerableVG {
 		
 		// Keeps the sign of the mirroring, for example -1 when flipped, so the side offset in
 		// GripVertical points the right way.
-		gripReverse = (int)relative.x;
+		gripReverse = relative.x < 0 ? -1 : 1;
 	}
 	
 	public void SetPosition(){
@@ -105,7 +105,7 @@ public class Gripable : BrokerableVG {
 		gripHold.localPosition = gripHoldDefault;
 		// Converts the position into the parent's local frame before comparing it with
 		// gripHold.localPosition.
-		positionIn = gripHold.parent.InverseTransformDirection(positionIn - gripHold.parent.position);
+		positionIn = gripHold.parent.InverseTransformPoint(positionIn);
 		if(gripType == GripType.BOTTOM){
 			// Accepts when x lies strictly within gripSize of the hold and y lies within
 			// gripBuffer.

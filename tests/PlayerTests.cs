@@ -199,6 +199,26 @@ public class PlayerTests : Game
 	}
 
 	[Fact]
+	public void AGripOnASlightlyTiltedWallStillHoldsTheHeroOffItsFace()
+	{
+		Start(delegate { wallA.transform.rotation = Quaternion.Euler(0, 0, 1); });
+		Assert.True(hero.isGrip);
+		Near(new Vector3(1.6f, 0, 0), hero.transform.position);
+	}
+
+	[Fact]
+	public void AGripOnAScaledWallHoldsTheHeroAtTheHeightItTouched()
+	{
+		Start(delegate {
+			wallA.transform.position = new Vector3(1, -1, 0);
+			wallA.transform.localScale = new Vector3(2, 2, 1);
+		});
+		Assert.True(hero.isGrip);
+		// The hold stands 0.6 off the face in the wall's own units: 1.2 here.
+		Near(new Vector3(2.2f, 0, 0), hero.transform.position);
+	}
+
+	[Fact]
 	public void ATapOrAPulledBackDragLaunchesNothingAndTheLeftWallIsNotRegrippedAtOnce()
 	{
 		Start();

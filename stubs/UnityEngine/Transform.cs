@@ -96,7 +96,7 @@ namespace UnityEngine
 			return parentTransform == null ? p : parentTransform.TransformPoint(p);
 		}
 
-		internal Vector3 InverseTransformPoint(Vector3 point)
+		public Vector3 InverseTransformPoint(Vector3 point)
 		{
 			Vector3 p = parentTransform == null ? point : parentTransform.InverseTransformPoint(point);
 			return Vector3.Divide(Quaternion.Inverse(localRot) * (p - localPos), localScl);
