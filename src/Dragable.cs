@@ -138,7 +138,7 @@ public class Dragable : CUMonoBehaviour, UserInterfaceListener {
 	{
 		myTransform.position = home;
 		if(childDrag!=null){
-			childDrag.position = myTransform.position;
+			childDrag.position = childHome;
 		}
 	}
 }

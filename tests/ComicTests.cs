@@ -28,7 +28,7 @@ public class ComicTests : Game
 		return page;
 	}
 
-	void Scene()
+	void Scene(System.Action more = null)
 	{
 		Host.Build(delegate {
 			BuildBase(VerticalGating.GateType.DOJO, false);
@@ -46,6 +46,8 @@ public class ComicTests : Game
 			menu.midLevel = true;
 			menu.checkForProduct = "";
 			cam = MenuInput(false);
+			if (more != null)
+				more();
 		});
 	}
 
@@ -113,6 +115,24 @@ public class ComicTests : Game
 		Assert.True(f0.myObject.active);
 		Host.Frame(0.06f);
 		Assert.False(f0.myObject.active);
+	}
+
+	[Fact]
+	public void TurningThePageSnapsTheStripAndItsChildBackToTheirOwnHomes()
+	{
+		Transform label = null;
+		Scene(delegate {
+			Dragable strip = Button("Strip", new Vector3(0, 3, 10)).AddComponent<Dragable>();
+			strip.myInterfaceBroker = cam.GetComponent<InterfaceBroker>();
+			label = new GameObject("Label").transform;
+			label.parent = strip.transform;
+			label.localPosition = new Vector3(0, 1, 0);
+			strip.childDrag = label;
+			menu.dragable = strip.GetComponent<UserInterfaceTouch>();
+		});
+		Host.Frames(2, 0.3f);
+		Tap(cam, menu.nextItem);
+		Assert.Equal(new Vector3(0, 4, 10), label.position);
 	}
 
 	void TapNext(float dt)
