@@ -181,7 +181,7 @@ public class NinjaController : CUMonoBehaviour, Attacker
             {
                 // Moves the aim into the grip's frame, so "up" means away from a tilted bottom
                 // grip. The result is transformed back after clamping.
-                aim = gripped.gripHold.TransformDirection(aim);
+                aim = gripped.gripHold.InverseTransformDirection(aim);
                 if (aim.y < 0)
                 {
                     aim = aim.normalized;
@@ -193,7 +193,7 @@ public class NinjaController : CUMonoBehaviour, Attacker
                     // Flatter aims get weaker, and downward aims flip direction.
                     aim *= (aim.y / aim.magnitude) * 2.0f;
                 }
-                aim = gripped.gripHold.InverseTransformDirection(aim);
+                aim = gripped.gripHold.TransformDirection(aim);
             }
             else if (gripType == GripType.TOP)
             {
