@@ -154,11 +154,16 @@ public class NinjaSlash : CUMonoBehaviour
 		if (test != null && test.type == AttackPack.AttackType.PROJECTILE) 
 		{
 			test.HighlightMesh();
+			// Steps past slots still holding a marked target. The cursor wraps at targetMax, so
+			// with every slot held an eleventh mark overwrites one while targetsCount still
+			// increases.
+			for(int i = 0; i < targetMax && targets[targetCursor] != null; i++) 
+			{
+				targetCursor = (targetCursor + 1)%targetMax;
+			}
 			targets[targetCursor] = other;
 			targetTransforms[targetCursor] = other.transform;
 			targetsCount++;
-			// The cursor wraps at targetMax, so an eleventh mark overwrites the oldest slot while
-			// targetsCount still increases.
 			targetCursor = (targetCursor + 1)%targetMax;
 		}
 	}
