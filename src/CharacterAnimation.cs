@@ -215,10 +215,15 @@ public class CharacterAnimation : CUMonoBehaviour
 		idleBlock = true;
 		// Saves the clip that was playing just once, so coming back from customization can restore
 		// it.
-		if (shouldReplace && anim.isPlaying && anim.clip.name != "Credits_Idle") {
+		if (shouldReplace && anim.isPlaying && !anim.IsPlaying ("Credits_Idle")) {
+			// anim.clip is only the default clip, so the playing state is looked up by name.
 			// Concatenating with string.Empty keeps a separate string value rather than reading
-			// anim.clip later.
-			SharedInfo.sharedSettings.pausedAnimState = string.Empty + anim.clip.name;
+			// the state later.
+			foreach (AnimationState state in anim) {
+				if (anim.IsPlaying (state.name)) {
+					SharedInfo.sharedSettings.pausedAnimState = string.Empty + state.name;
+				}
+			}
 		}
 		anim.Play ("Credits_Idle");
 	}
@@ -344,10 +349,10 @@ public class CharacterAnimation : CUMonoBehaviour
 		ChangeEye (eyeCircle);
 		stomp = false;
 		
-		// The quaternion y component ranges over -1 to 1, so zeroing resets any leftward-facing
-		// turn.
+		// The quaternion y component ranges over -1 to 1, so resetting to identity clears any
+		// leftward-facing turn.
 		if (absolutePosition.rotation.y > 0) {
-			absolutePosition.rotation = new Quaternion (0, 0, 0, 0);
+			absolutePosition.rotation = Quaternion.identity;
 		}
 		
 		anim.Stop ();
@@ -369,7 +374,7 @@ public class CharacterAnimation : CUMonoBehaviour
 		} else {
 			// left
 			if (absolutePosition.rotation.y > 0) {
-				absolutePosition.rotation = new Quaternion (0, 0, 0, 0);
+				absolutePosition.rotation = Quaternion.identity;
 			}
 		}
 	}
@@ -386,7 +391,7 @@ public class CharacterAnimation : CUMonoBehaviour
 		idleBlock = false;
 		
 		if (absolutePosition.rotation.y > 0) {
-			absolutePosition.rotation = new Quaternion (0, 0, 0, 0);
+			absolutePosition.rotation = Quaternion.identity;
 		}
 		
 		if (typeIn == GripType.BOTTOM) {
@@ -447,7 +452,7 @@ public class CharacterAnimation : CUMonoBehaviour
 			return;
 		}
 		
-		absolutePosition.rotation = new Quaternion (0, 0, 0, 0);
+		absolutePosition.rotation = Quaternion.identity;
 		ChangeEye (eyeDeath);
 		anim.Play (death.GetNextRandom ());
 		eyeAnim.Play ();
