@@ -37,8 +37,8 @@ public class BowAim : CUMonoBehaviour
 	}
 	
 	/// <summary>
-	/// Ready once the pull has fallen below half its peak, so the release has already started
-	/// easing back.
+	/// Ready while the pull is above half its peak; one eased back below that launches nothing
+	/// when released.
 	/// </summary>
 	public bool LaunchReady ()
 	{
