@@ -902,7 +902,9 @@ public static class StatisticTracker {
 				SharedInfo.mainPlayerController.spawnPoint = spawn;
 			}
 			SharedInfo.mainPlayerController.Respawn();
-			spawn.Respawn();
+			if (spawn != null) {
+				spawn.Respawn();
+			}
 			if (levelType == LevelType.REVISIT) {
 				SharedInfo.cameraScrolling.CheckStartLocation();
 			}

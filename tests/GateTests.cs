@@ -199,6 +199,18 @@ public class GateTests : Game
 		Assert.Equal(StatisticTracker.LevelType.REVISIT, StatisticTracker.levelType);
 	}
 
+	[Fact]
+	public void ALoadAtAGateWithoutASpawnPointRespawnsTheHeroAtItsOwnSpawn()
+	{
+		Level(delegate { gates[0].spawnPoint = null; });
+		SpawnPoint own = hero.spawnPoint;
+		StatisticTracker.levelType = StatisticTracker.LevelType.REVISIT;
+		StatisticTracker.currentGateIdx = 0;
+		Messenger.Invoke("loading:end");
+		Assert.Same(own, hero.spawnPoint);
+		Assert.Equal(State.CLOSING, gates[0].myState);
+	}
+
 	/// <summary>A menu's LevelCompletion (forest) and LevelCompletionAgg (temple, forest, ship).</summary>
 	static string Menu()
 	{
