@@ -375,15 +375,18 @@ public class Gate : CUMonoBehaviour, RemoteTriggerReciever
 	
 	/// <summary>
 	/// Saves the spawn point and records the gate. A time-trial end gate ends the run and stays
-	/// locked. endTimeTrail goes ahead even when spawnPoint is null.
+	/// locked. endTimeTrail goes ahead even when spawnPoint is null, without the save and record.
 	/// </summary>
 	private void GateComplete()
 	{
 		if (endTimeTrail || savePoint && spawnPoint != null)
 		{
-			SharedInfo.mainPlayerController.spawnPoint = spawnPoint;
-			spawnPoint.Respawn();
-			StatisticTracker.GateComplete(spawnPoint.gateIdx-1);
+			if (spawnPoint != null)
+			{
+				SharedInfo.mainPlayerController.spawnPoint = spawnPoint;
+				spawnPoint.Respawn();
+				StatisticTracker.GateComplete(spawnPoint.gateIdx-1);
+			}
 			if (StatisticTracker.levelType == StatisticTracker.LevelType.TIMETRAIL && endTimeTrail)
 			{
 				Debug.Log("EndTimeTrail");

@@ -211,6 +211,37 @@ public class GateTests : Game
 		Assert.Equal(State.CLOSING, gates[0].myState);
 	}
 
+	[Fact]
+	public void ATimeTrialEndGateWithoutASpawnPointStillEndsTheTrial()
+	{
+		Gate end = null;
+		StatHelperTimeTrails card = null;
+		Host.Build(delegate {
+			BuildBase(VerticalGating.GateType.SHIP, false);
+			Add<AudioMarket>("Audio");
+			end = Portal(10);
+			EndTrial(end);
+			end.spawnPoint = null;
+			SharedSettings shared = Add<SharedSettings>("Shared");
+			shared.levelLoadWait = Add<AssetBundleWait>("Wait");
+			shared.rewards = Add<RewardsManager>("Rewards");
+			shared.rewards.timeTrialGoals = new int[8];
+			shared.rewards.newHighScore = Add<MeshRenderer>("NewHighScore");
+			Add<VirtualProductManager>("Products").virtualProducts = new TextAsset("A,1,A,A,0,-");
+			card = Add<StatHelperTimeTrails>("Card");
+			card.elapsedComplete = card.gateName = card.elapsedBest = card.goal = card.goalName = Add<TextMesh>("Text");
+			card.timeTrailEvent = Add<RomperEvent>("CardEvent");
+			PlayerStandIn();
+		});
+		Host.Frame(0.05f);
+		StatisticTracker.levelType = StatisticTracker.LevelType.TIMETRAIL;
+		BoxCollider runner = Add<BoxCollider>("Runner");
+		runner.tag = "Player";
+		Host.Enter(end.portalCollider, runner);
+		Assert.True(card.timeTrailEvent.life.isRunning);
+		Assert.True(end.leftGate.GetComponent<Gripable>().isLocked);
+	}
+
 	/// <summary>A menu's LevelCompletion (forest) and LevelCompletionAgg (temple, forest, ship).</summary>
 	static string Menu()
 	{
