@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Gate cycle: OPENING, OPEN, then CLOSING (on a grip or the player passing), LOCKED, CLOSED.
-/// Portals jump straight between OPEN and CLOSED.
+/// A gate without grips has nothing to lock and goes from CLOSING to CLOSED. Portals jump
+/// straight between OPEN and CLOSED.
 /// </summary>
 public class Gate : CUMonoBehaviour, RemoteTriggerReciever 
 {
@@ -205,7 +206,7 @@ public class Gate : CUMonoBehaviour, RemoteTriggerReciever
 		{
 			if (gateClose.RunEnd(dt))
 			{
-				myState = GateState.LOCKED;
+				myState = hasGrips ? GateState.LOCKED : GateState.CLOSED;
 			}
 			float target = openAngle * gateClose.GetPercent();
 			target -= currentRotation;

@@ -242,6 +242,34 @@ public class GateTests : Game
 		Assert.True(end.leftGate.GetComponent<Gripable>().isLocked);
 	}
 
+	[Fact]
+	public void ARemoteOnlyPortalWithoutGripsThatARespawnClosedOpensAgainAtItsSwitch()
+	{
+		Gate[] portals = new Gate[3];
+		Collider remote = null;
+		Host.Build(delegate {
+			BuildBase(VerticalGating.GateType.DOJO, false);
+			for (int i = 0; i < 3; i++)
+				portals[i] = Portal(10 * i);
+			portals[1].remoteOnly = true;
+			remote = Make("Switch", typeof(BoxCollider), typeof(RemoteTrigger)).collider;
+			remote.GetComponent<RemoteTrigger>().recieverObject = portals[1];
+			PlayerStandIn();
+		});
+		Host.Frame(0.05f);
+		BoxCollider runner = Add<BoxCollider>("Runner");
+		runner.tag = "Player";
+		Host.Enter(remote, runner);
+		Assert.True(portals[1].isOpen());
+
+		// A respawn at the gate below resets the portal above it: it closes.
+		portals[0].spawnPoint.Respawn();
+		Host.Frames(20, 0.05f);
+		Assert.Equal(State.CLOSED, portals[1].myState);
+		Host.Enter(remote, runner);
+		Assert.True(portals[1].isOpen());
+	}
+
 	/// <summary>A menu's LevelCompletion (forest) and LevelCompletionAgg (temple, forest, ship).</summary>
 	static string Menu()
 	{
