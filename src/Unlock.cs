@@ -7,7 +7,8 @@ public static class UnlockManager
 	
 	public static void AddUnlock(Unlock newUnlock)
 	{
-		roster.Add(newUnlock.myLayer,newUnlock);
+		// A scene loaded again brings a new counter for the layer, which takes the old one's place.
+		roster[newUnlock.myLayer] = newUnlock;
 	}
 	
 	public static bool IsUnlock(int checkMe, Unlock.UnlockLayer layer)

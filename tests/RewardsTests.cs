@@ -167,4 +167,24 @@ public class RewardsTests : Game
 		red.UpdateUnlock(5);
 		Assert.Equal(5, PlayerPrefs.GetInt("red"));
 	}
+
+	[Fact]
+	public void AnUnlockCounterOfASceneLoadedAgainTakesItsLayersPlace()
+	{
+		UnityEngine.Object.DestroyImmediate(RedCounter().gameObject);
+		RedCounter().UpdateUnlock(4);
+		Assert.True(UnlockManager.IsUnlock(4, Unlock.UnlockLayer.RED));
+	}
+
+	/// <summary>A scene with the RED unlock counter, started.</summary>
+	static Unlock RedCounter()
+	{
+		Unlock red = null;
+		Host.Build(delegate {
+			red = Add<Unlock>("Red");
+			red.unlockName = "red";
+		});
+		Host.Frame(0.1f);
+		return red;
+	}
 }
