@@ -186,7 +186,7 @@ public class CustomizationInterface : MonoBehaviour, UserInterfaceListener
 
     public void CheckForUnlockedPurchases()
     {// Called at start to hide and such
-        if (SharedInfo.virtualProductManager == null)
+        if (SharedInfo.virtualProductManager == null || purchase.Length == 0)
             return;
         foreach (Notification notifyIter in myNotifies.notifies.Values)
         {

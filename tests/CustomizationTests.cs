@@ -294,4 +294,29 @@ public class CustomizationTests : Game
 		Assert.Same(locked, player.equip.nodes[1].equipped.GetComponent<MeshRenderer>().sharedMaterial);
 		Assert.False(newB.enabled);
 	}
+
+	/// <summary>A badge: a Notification with its dot, over the given children.</summary>
+	static Notification Badge(string name, params Notification[] children)
+	{
+		Notification badge = Add<Notification>(name);
+		badge.myNotification = Add<MeshRenderer>(name + "Dot").gameObject;
+		badge.myNotification.transform.parent = badge.transform;
+		badge.myChildren = children;
+		badge.notificationPrefix = Notification.NotificationPrefix.COSTUME;
+		return badge;
+	}
+
+	[Fact]
+	public void ALoadEndWithHatBadgesAndNoBuyButtonLeavesTheBadgesAlone()
+	{
+		Scene(delegate {
+			Add<VirtualProductManager>("Products").virtualProducts = new TextAsset("hats.HatA,0,Hat A,A,0,-");
+			closet.catalogs[0].baseNotify = Badge("Badge");
+		});
+		Loaded();
+		// The tracker's part of a load needs a level's player, which this scene leaves out.
+		Messenger.RemoveListener("loading:end", StatisticTracker.LevelLoadComplete);
+		Messenger.Invoke("loading:end");
+		Assert.False(closet.myNotifies.notifies["hats.HatB"].myNotification.renderer.enabled);
+	}
 }
