@@ -20,8 +20,8 @@ public class LevelCompletionAgg : MonoBehaviour
 		}
 		
 		// Grades are summed over all listed levels, scaled by 5/3 and divided by the number of
-		// unlocked levels. Grades 3 and 3 with two levels unlocked give 5 stars.
-		total *= (5.0f/3.0f)/counter;		
+		// unlocked levels, at least one. Grades 3 and 3 with two levels unlocked give 5 stars.
+		total *= (5.0f/3.0f)/Mathf.Max(counter, 1);		
 		starText.text = StatisticTracker.StarIntToString(Mathf.FloorToInt(total));	
 	}
 }
