@@ -82,9 +82,10 @@ public class MenuTutorial : MenuConfirm
 	{		
 		UpdateVisibility();
 
-		if( SharedInfo.mainCamera.enabled == !transition.isRunning && showMe )
+		// The main camera rests while the panel stands shown, and draws again once it slides.
+		if( SharedInfo.mainCamera.enabled == (!transition.isRunning && showMe) )
 		{
-			SharedInfo.mainCamera.enabled = (!transition.isRunning && showMe );
+			SharedInfo.mainCamera.enabled = !(!transition.isRunning && showMe );
 		}
 	}
 

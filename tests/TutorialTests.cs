@@ -118,6 +118,21 @@ public class TutorialTests : Game
 	}
 
 	[Fact]
+	public void TheMainCameraRestsWhileThePanelStandsShown()
+	{
+		Scene();
+		Tutorial.index = 0;
+		tutEvent.SpawnInSpace(Vector3.zero);
+		Host.Frame(0.3f);
+		Assert.True(mainCam.enabled);
+		Host.Frames(2, 0.3f);
+		Assert.False(mainCam.enabled);
+		Tap(uiCam, popup);
+		Host.Frame(0.05f);
+		Assert.True(mainCam.enabled);
+	}
+
+	[Fact]
 	public void AnIndexPastTheTextsKeepsThePreviousTextButStillShows()
 	{
 		Scene();
