@@ -50,9 +50,12 @@ public class Notification : MonoBehaviour {
 	
 	public void ParentMe()
 	{
-		// only register for self with children
+		// only register for self with children, and only once
 		if (myChildren.Length!=0)
+		{
+			Messenger.RemoveListener("notifyParents",NotifyParents);
 			Messenger.AddListener("notifyParents",NotifyParents);		
+		}
 	}
 
 	// Use this for initialization
@@ -71,7 +74,7 @@ public class Notification : MonoBehaviour {
 
 	void OnEnable (){
 		if (myChildren.Length>0)
-			Messenger.RemoveListener("notifyParents",NotifyParents);		
+			ParentMe();		
 	}
 	void OnDestroy(){
 		if (myChildren.Length>0)

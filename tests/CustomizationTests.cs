@@ -319,4 +319,21 @@ public class CustomizationTests : Game
 		Messenger.Invoke("loading:end");
 		Assert.False(closet.myNotifies.notifies["hats.HatB"].myNotification.renderer.enabled);
 	}
+
+	[Fact]
+	public void AParentBadgeShownAgainStillFollowsItsChild()
+	{
+		Notification child = null, parent = null;
+		Host.Build(delegate {
+			child = Badge("Child");
+			parent = Badge("Parent", child);
+		});
+		Host.Frame(0.1f);
+		Assert.True(parent.myNotification.renderer.enabled);
+		parent.gameObject.active = false;
+		parent.gameObject.active = true;
+		child.TurnOff();
+		Messenger.Invoke("notifyParents");
+		Assert.False(parent.myNotification.renderer.enabled);
+	}
 }
