@@ -3,7 +3,7 @@ using UnityEngine;
 public class ZeroPositionOnLoad : MonoBehaviour
 {
 	
-	void Start ()
+	void OnEnable ()
 	{
 		// Every loading:end resets direct children to the parent's origin.
 		Messenger.AddListener("loading:end", ZeroPositions);

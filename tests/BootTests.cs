@@ -93,4 +93,22 @@ public class BootTests : Game
 		Assert.Equal("Level 4", SharedInfo.levelSettings.name);
 		Assert.Equal(Vector3.zero, child.transform.localPosition);
 	}
+
+	[Fact]
+	public void AHolderEnabledAgainStillZeroesItsChildrenAtALoadsEnd()
+	{
+		GameObject held = null;
+		Transform child = null;
+		Host.Build(delegate {
+			held = Make("Held", typeof(ZeroPositionOnLoad));
+			child = new GameObject("Child").transform;
+			child.parent = held.transform;
+		});
+		Host.Frame(0.05f);
+		held.active = false;
+		held.active = true;
+		child.localPosition = new Vector3(4, 5, 0);
+		Messenger.Invoke("loading:end");
+		Assert.Equal(Vector3.zero, child.localPosition);
+	}
 }
