@@ -8,14 +8,12 @@ public class CustomizationPopulateNotify : MonoBehaviour
 {
     public Notification myNotification;
 
-    void Start()
+    void Awake()
     {
         if (myNotification == null)
         {
             myNotification = GetComponent<Notification>();
         }
-        Messenger.AddListener("customizationNotifies", PopulateNotifies);
-
     }
     void OnEnable()
     {

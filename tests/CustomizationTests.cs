@@ -336,4 +336,21 @@ public class CustomizationTests : Game
 		Messenger.Invoke("notifyParents");
 		Assert.False(parent.myNotification.renderer.enabled);
 	}
+
+	[Fact]
+	public void ADisabledBadgeFillerNoLongerTakesTheClosetsBadges()
+	{
+		Notification hatsTab = null;
+		Scene(delegate {
+			closet.catalogs[0].baseNotify = Badge("Badge");
+			hatsTab = Badge("HatsTab");
+			hatsTab.gameObject.AddComponent<CustomizationPopulateNotify>();
+		});
+		Loaded();
+		hatsTab.GetComponent<CustomizationPopulateNotify>().enabled = false;
+		hatsTab.myChildren = new Notification[0];
+		// As the closet's Start raises it once its badges are made.
+		Messenger.Invoke("customizationNotifies");
+		Assert.Empty(hatsTab.myChildren);
+	}
 }
