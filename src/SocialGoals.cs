@@ -143,12 +143,11 @@ public static class SocialGoals {
 		
 		Debug.Log("CompareScores");
 
-        // Equal scores give false here, so with descending levels they count as better after the
-        // negation.
+        // Equal scores are better neither way.
         bool isBetter = testScore > betterThan;
         // A level slot that was never filled in throws here.
         if (!levels[lvl].ascending)
-            return !isBetter;
+            return testScore < betterThan;
 
         return isBetter;
     }
