@@ -8,7 +8,7 @@ public static class RomperString
 	/// </summary>
 	public static string FloatToSeconds(float formatMe)
 	{
-		string seconds = formatMe.ToString();
+		string seconds = formatMe.ToString(System.Globalization.CultureInfo.InvariantCulture);
 		if (seconds.Contains("."))
 		{
 			seconds = seconds.Substring(0, seconds.IndexOf('.') + 2);
