@@ -4,7 +4,7 @@ public class MenuConfirmMigration : MonoBehaviour
 {
 	public MenuConfirm myMenu;
 	
-	void Awake()
+	void OnEnable()
 	{	Messenger.AddListener("migration:update", Migration);
 	}
 	
