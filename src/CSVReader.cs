@@ -64,7 +64,7 @@ public static class CSVReader {
 
 		for (int i = 0; i < row.Length; i++) {
 			result.column[i] = new CSVColumn();
-			if (char.GetNumericValue(row[i][0]) > -1) {
+			if (row[i].Length > 0 && char.GetNumericValue(row[i][0]) > -1) {
 				result.column[i].InitColumn(CSVColumn.ColumnType.INT, result.tableLength);
 			} else {
 				result.column[i].InitColumn(CSVColumn.ColumnType.STRING, result.tableLength);
@@ -74,7 +74,7 @@ public static class CSVReader {
 		for (int i = 0; i < lines.Length; i++) {
 			if (lines[i].Length > 0) {
 				row = lines[i].Split(new char[] {','});
-				for (int j = 0; j < row.Length; j++) {
+				for (int j = 0; j < row.Length && j < result.column.Length; j++) {
 					result.column[j].AddValue(i, row[j]);
 				}
 			}

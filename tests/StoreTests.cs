@@ -218,4 +218,26 @@ public class StoreTests : Game
 		Tap(cam, restore.transform);
 		Assert.Contains("transactionsRestoredEvent", Host.log);
 	}
+
+	[Fact]
+	public void AProductLineWithACommaInItsTextStillLetsTheStoreRead()
+	{
+		VirtualPurchaseItem wall = null;
+		Store(new TextAsset("Expansions.Costumes,400,Costumes,Wear,0,-\nMiniGame.AutoWall,300,Wall,Climb, jump and run,0,-"), delegate {
+			wall = Item("MiniGame.AutoWall", new Vector3(0, 3, 10));
+		});
+		manager.UpdateDisplay();
+		Assert.Equal("300", wall.priceLabel.text);
+	}
+
+	[Fact]
+	public void AnEmptyFieldInTheFirstProductLineIsReadAsText()
+	{
+		VirtualPurchaseItem costumes = null;
+		Store(new TextAsset("Expansions.Costumes,400,Costumes,Wear,0,"), delegate {
+			costumes = Item("Expansions.Costumes", new Vector3(0, 3, 10));
+		});
+		manager.UpdateDisplay();
+		Assert.Equal("400", costumes.priceLabel.text);
+	}
 }
