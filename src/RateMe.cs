@@ -1,10 +1,12 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 public class RateMe {
 	public static bool CheckRateChances()
 	{
 		int chancesLeft = 0;
+		bool shown = false;
 		if(PlayerPrefs.GetInt("rateMeChances")!=0)
 		{
 			chancesLeft = PlayerPrefs.GetInt("rateMeChances");
@@ -16,12 +18,15 @@ public class RateMe {
 		{
 			NativeInterface.DisplayRateMe();
 			chancesLeft=1;
+			shown = true;
+			// Cleared, so the next visit saves a new date to count the ten days from; else every visit would ask.
+			PlayerPrefs.SetString("firstRun", "");
 		}
 		
 		PlayerPrefs.SetInt("rateMeChances",chancesLeft);
 		
 		Debug.Log("rateMeChances = "+chancesLeft);
-		return chancesLeft>20;
+		return shown;
 	}
 	
 	public static bool CheckInstallDays()
@@ -31,12 +36,12 @@ public class RateMe {
 		if(PlayerPrefs.GetString("firstRun").Length==0)
 		{
 			savedDate = DateTime.Now;
-			PlayerPrefs.SetString("firstRun", savedDate.ToString());
+			PlayerPrefs.SetString("firstRun", savedDate.ToString(CultureInfo.InvariantCulture));
 			return false;
 		}
 		else
 		{
-			savedDate = DateTime.Parse(PlayerPrefs.GetString("firstRun"));
+			savedDate = DateTime.Parse(PlayerPrefs.GetString("firstRun"), CultureInfo.InvariantCulture);
 		}
 		
 		int daysSinceInstall = (DateTime.Now - savedDate).Days;

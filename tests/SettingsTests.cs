@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -36,6 +37,37 @@ public class SettingsTests : Game
 		RateMe.CheckRateChances();
 		Assert.Equal(2, RateDialogs());
 		Assert.Equal(1, PlayerPrefs.GetInt("rateMeChances"));
+	}
+
+	[Fact]
+	public void RateMeAsksOnceTenDaysAfterInstallNotOnEveryLaterVisit()
+	{
+		Host.Build(delegate {
+			CustomBuildManager builds = Add<CustomBuildManager>("Builds");
+			builds.buildState = new CustomBuildState();
+			builds.buildState.saveState = new TextAsset(GoogleBuild);
+		});
+		Host.Frame(0.1f);
+		PlayerPrefs.SetInt("rateMeChances", 1);
+		PlayerPrefs.SetString("firstRun", System.DateTime.Now.AddDays(-11).ToString());
+		RateMe.CheckRateChances();
+		RateMe.CheckRateChances();
+		RateMe.CheckRateChances();
+		Assert.Equal(1, RateDialogs());
+	}
+
+	[Fact]
+	public void RateMeReadsTheInstallDateAfterTheLocaleChanges()
+	{
+		PlayerPrefs.SetInt("rateMeChances", 1);
+		CultureInfo local = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		local.DateTimeFormat.LongTimePattern = "h:mm:ss tt";
+		local.DateTimeFormat.AMDesignator = local.DateTimeFormat.PMDesignator = "Uhr";
+		CultureInfo.CurrentCulture = local;
+		RateMe.CheckRateChances();
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		RateMe.CheckRateChances();
+		Assert.True(Logged("daysSinceInstall = 0"));
 	}
 
 	static int RateDialogs()
