@@ -40,6 +40,7 @@ public class CustomBuildManager : MonoBehaviour, GenericAssetBundleListener
         if ((Application.platform == RuntimePlatform.OSXEditor) || (Application.platform == RuntimePlatform.WindowsEditor))
         {
             buildState.Read();
+            Messenger.Invoke("custombuild");
         }
         else
         {
