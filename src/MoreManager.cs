@@ -35,7 +35,7 @@ public class MoreManager : UserInterfaceUtility
 	{
 		Messenger.RemoveListener("custombuild", CustomStart);
 		
-		if (CustomBuildState.myBuild.ads != BuildInformation.AdPlatform.ADUNION)
+		if (CustomBuildState.myBuild != null && CustomBuildState.myBuild.ads != BuildInformation.AdPlatform.ADUNION)
 		{
 			ChartBoostAndroidManager.didCacheMoreAppsEvent -= MoreReady;
 			ChartBoostAndroidManager.didFailToLoadMoreAppsEvent -= MoreFailed;
