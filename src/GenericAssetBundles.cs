@@ -146,6 +146,7 @@ public class GenericAssetBundleLoader : MonoBehaviour {
 						listener.TextFound(download.text, myQueue[0].assetBundleName);
 					} else {
 						Error(myQueue[0], "Null Result");
+						break;
 					}
 				}
 			} else {
