@@ -9,6 +9,8 @@ public class FasterLoading : MonoBehaviour, UserInterfaceListener {
 	// Use this for initialization
 	void Start () {
 		UserInterfaceItem.ListenToSelf (gameObject, this);
+		// The saved flags back to their state: 0/0 ALL, 1/0 MUSIC, 1/1 NONE.
+		myState = (LoadingState) (PlayerPrefs.GetInt ("blockHighRes") + PlayerPrefs.GetInt ("blockMusic"));
 		UpdateVisual ();
 	}
 	
