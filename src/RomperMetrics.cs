@@ -2,9 +2,9 @@ using UnityEngine;
 
 public class RomperMetrics : MonoBehaviour 
 {	
-	void Start () 
+	void OnEnable () 
 	{
-		// Subscribed from Start until the object is disabled.
+		// Subscribed while the object is enabled.
 		Messenger<string,string>.AddListener("metric",Metric);
 	}
 	
