@@ -50,7 +50,7 @@ public class CSVTable {
 public static class CSVReader {
 
 	public static CSVTable ReadCSVText(string data) {
-		string[] lines = data.Split(new char[] {'\n'});
+		string[] lines = data.TrimEnd(new char[] {'\n'}).Split(new char[] {'\n'});
 
 		CSVTable result = new CSVTable();
 		result.tableLength = lines.Length;

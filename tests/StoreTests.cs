@@ -240,4 +240,15 @@ public class StoreTests : Game
 		manager.UpdateDisplay();
 		Assert.Equal("400", costumes.priceLabel.text);
 	}
+
+	[Fact]
+	public void AProductTableEndingInANewlineIsRead()
+	{
+		VirtualPurchaseItem costumes = null;
+		Store(new TextAsset("Expansions.Costumes,400,Costumes,Wear,0,-\n"), delegate {
+			costumes = Item("Expansions.Costumes", new Vector3(0, 3, 10));
+		});
+		manager.UpdateDisplay();
+		Assert.Equal("400", costumes.priceLabel.text);
+	}
 }
