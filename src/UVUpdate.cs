@@ -77,7 +77,7 @@ public class UVUpdate : CUMonoBehaviour
 			}
 		}
 		
-		if (!AllAtOnce)
+		if (!AllAtOnce && shiners.Length > 0)
 		{
 			// Updates one shiner per frame, scaled by the count so each still advances at its set
 			// speed on average.

@@ -263,4 +263,19 @@ public class EffectsTests : Game
 		Assert.Equal(-0.668f, uv.shiners[1].shineSpeed, 2);
 		Assert.True(uv.shiners[0].shineTime < 1.9f);
 	}
+
+	[Fact]
+	public void AUVUpdateWithoutShinersStillScrollsItsMaterials()
+	{
+		Material belt = new Material(Shader.Find("Belt"));
+		Host.Build(delegate {
+			Add<CentralUpdate>("Loop").zeroFrameStart = 0;
+			UVUpdate uv = Add<UVUpdate>("UV");
+			uv.uvMaterials = new[] { new UVUpdateMat { mat = belt, type = UVUpdate.UVUpdateType.ROTATE_X, timeScale = 1 } };
+			uv.shineMat = new Material[0];
+			uv.shiners = new ShineMat[0];
+		});
+		Host.Frames(10, 0.02f);
+		Assert.Equal(0.2f, belt.GetTextureOffset("_MainTex").x, 3);
+	}
 }
