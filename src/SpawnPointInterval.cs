@@ -125,8 +125,7 @@ public class SpawnPointInterval : LevelDataBehavior {
 	}
 
 	/// <summary>
-	/// Unlike ManualSpawn, also takes entries that require force; every slot must hold a Spawnable,
-	/// as a null entry throws here.
+	/// Unlike ManualSpawn, also takes entries that require force; null slots are skipped.
 	/// </summary>
 	public Transform ForceSpawn() {
 		if (!shouldSpawn()) {return null;}
@@ -134,7 +133,7 @@ public class SpawnPointInterval : LevelDataBehavior {
 		for (int i = 0;i < spawnables.Length;i++) {
 			Spawnable temp = spawnables[i] as Spawnable;
 
-			if (temp.IsAlive() == false) {
+			if (temp != null && temp.IsAlive() == false) {
 				timeInterval.Countdown(data.setTimeInterval);
 				lastSpawned = temp;
 				lastSpawnedID = i;

@@ -213,6 +213,23 @@ public class SpawnTests : Game
 		Assert.True(prop.GetComponent<OffSwitch>().OFF);
 	}
 
+	[Fact]
+	public void AForcedSpawnSkipsTheSlotOfACrateThatBlocksSpawning()
+	{
+		FallingBreakable free = null;
+		SpawnPointInterval spawner = null;
+		Host.Build(delegate {
+			Focus();
+			Crate("Blocked").spawnBlock = true;
+			free = Crate("Free");
+			spawner = Spawner("Force", 8, false, true);
+		});
+		Host.Frame(0.05f);
+		Assert.Equal(free.transform, spawner.ForceSpawn());
+		// The free crate is out; the blocked crate's slot is empty, so nothing is left to force.
+		Assert.Null(spawner.ForceSpawn());
+	}
+
 	static Destructable Breakable(string name, float y)
 	{
 		GameObject go = Make(name, typeof(BoxCollider), typeof(MeshRenderer), typeof(Attackable), typeof(ReActivateMe), typeof(Destructable));
