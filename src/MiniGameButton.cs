@@ -19,7 +19,7 @@ public class MiniGameButton : MonoBehaviour{
 	public Effect.EffectType effectON;
 	public Effect.EffectType effectOFF;
 	// Use this for initialization
-	void Start (){
+	void Awake (){
 		myTransform = transform;
 	}
 	

@@ -293,6 +293,20 @@ public class MiniGameTests : Game
 	}
 
 	[Fact]
+	public void AnAutoWallStartedBeforeItsButtonLocksIt()
+	{
+		Scene(0, MiniGameScoreBoard.ScoreType.POINTS, true, delegate {
+			wall = Wall(null, 3, 2, out items);
+			MiniGameAutoWall auto = Add<MiniGameAutoWall>("AutoWall");
+			auto.scoreBoard = board;
+			auto.wall = wall;
+			auto.failAudio = fail;
+			auto.buttons = new MiniGameButton[] { b0 = Push("B0") };
+		});
+		Assert.True(b0.isLock() && b0.buttonRender.sharedMaterial == off);
+	}
+
+	[Fact]
 	public void ThreeLimitedItemsFillAWall()
 	{
 		MiniGameWallSpotable[] spots = new MiniGameWallSpotable[3];
