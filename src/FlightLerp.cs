@@ -30,8 +30,8 @@ public class FlightLerp : MarkFlight
     {
         if (running)
         {
-            // When the run starts on the target, totalDistance is 0, nothing moves and isDone
-            // stays false.
+            // When the run starts on the target, totalDistance is 0: nothing moves and the run is
+            // done at once.
             if (totalDistance > 0)
             {
                 Vector3 delta;
@@ -57,6 +57,11 @@ public class FlightLerp : MarkFlight
                     running = false;
                     isDone = true;
                 }
+            }
+            else
+            {
+                running = false;
+                isDone = true;
             }
         }
     }

@@ -85,6 +85,14 @@ public class MarkTests : Game
 	}
 
 	[Fact]
+	public void AFlightToTheMarkItIsAlreadyOnIsDone()
+	{
+		Host.Build(delegate { MapCam(MarkSet.MarkLayer.RED); });
+		Host.Frame(0.1f);
+		Assert.True(map.myFlight.isDone);
+	}
+
+	[Fact]
 	public void MarksPastTheListOrOnAnotherLayerLeaveTheCamera()
 	{
 		MarkSwitch far = null, blue = null;
