@@ -143,7 +143,7 @@ public class RomperEvent: CUMonoBehaviour
 			}
 			
 			// Chained event fires once the remaining fraction drops below triggerTimePercent;
-			// triggered stops repeats.
+			// triggered stops repeats within a run.
 			percent = life.GetPercent() - triggerTimePercent;
 			if (percent < 0 && !triggered && triggerWhenDone != null)
 			{
@@ -186,6 +186,7 @@ public class RomperEvent: CUMonoBehaviour
 		myTransform.rotation = Quaternion.identity;
 		
 		life.Countdown(lifeLength);
+		triggered = false;
 		
 		if (doesStealLight)
 		{

@@ -100,6 +100,21 @@ public class EventTests : Game
 	}
 
 	[Fact]
+	public void ARepeatableEventChainsItsFollowUpOnEveryRun()
+	{
+		Scene();
+		intro.repeatable = outro.repeatable = true;
+		for (int run = 0; run < 2; run++)
+		{
+			intro.SpawnInSpace(Vector3.zero);
+			Host.Frames(3, 0.3f);
+			Assert.True(outro.isAwake);
+			Host.Frames(2, 0.3f);
+			Assert.False(intro.isAwake || outro.isAwake);
+		}
+	}
+
+	[Fact]
 	public void ALightStealingEventGivesTheSceneLightBackAfterEachRun()
 	{
 		RomperEvent flash = null;
