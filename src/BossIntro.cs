@@ -63,6 +63,8 @@ public class BossIntro : CUMonoBehaviour {
 					stopParticles.emit = false;	
 				}
 				running = true;
+				centered = false;
+				playedAnim = false;
 				if(background){
 					background.Play();
 				}
@@ -92,7 +94,7 @@ public class BossIntro : CUMonoBehaviour {
 			} else {
 				
 				// The first frame inside .1 to .9 snaps both to center and starts the intro
-				// animations, only once.
+				// animations, once a run.
 				if(!centered){
 					whiteBG.position = center.position + whiteOffset;
 					blackBG.position = center.position + blackOffset;
@@ -117,8 +119,8 @@ public class BossIntro : CUMonoBehaviour {
 						bossTransform.position = center.position * percent + right.position * (1-percent) + bossOffset;
 					}
 				} else {
-					// Between .2 and .8 the crossfade and audio fire once, and the boss holds
-					// center.
+					// Between .2 and .8 the crossfade and audio fire once a run, and the boss
+					// holds center.
 					if(!playedAnim){
 						foreach(TriggerAnimation ta in introAnimations){
 							ta.CrossFade();

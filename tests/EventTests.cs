@@ -115,6 +115,39 @@ public class EventTests : Game
 	}
 
 	[Fact]
+	public void ABossIntroPlaysItsIntroAnimationOnEveryRun()
+	{
+		RomperEvent show = null;
+		Animation boss = null;
+		Host.Build(delegate {
+			Make("Cam", typeof(Camera), typeof(ActionCameraDummy));
+			show = Add<RomperEvent>("Show");
+			show.lifeLength = 3;
+			show.repeatable = true;
+			BossIntro intro = Add<BossIntro>("BossIntro");
+			intro.myEvent = show;
+			intro.left = intro.center = intro.right = intro.transform;
+			intro.whiteBG = new GameObject("White").transform;
+			intro.blackBG = new GameObject("Black").transform;
+			boss = intro.gameObject.AddComponent<Animation>();
+			AnimationClip roar = new AnimationClip("Roar", 1, WrapMode.Loop);
+			boss.AddClip(roar);
+			intro.introAnimations = new[] { new TriggerAnimation { clip = roar, animation = boss } };
+			intro.introAudio = new AudioEffect[0];
+			intro.bossObjects = new GameObject[0];
+			Add<CentralUpdate>("Loop").zeroFrameStart = 0;
+		});
+		Host.Frame(0.1f);
+		for (int run = 0; run < 2; run++)
+		{
+			show.SpawnInSpace(Vector3.zero);
+			Host.Frames(31, 0.1f);
+			Assert.True(boss.IsPlaying("Roar"));
+			boss.Stop();
+		}
+	}
+
+	[Fact]
 	public void ALightStealingEventGivesTheSceneLightBackAfterEachRun()
 	{
 		RomperEvent flash = null;
