@@ -26,6 +26,7 @@ public class FallingBreakable : CUMonoBehaviour, Spawnable
 	public Vector3 myPosition;
 	private GameObject myObject;
 	private Rigidbody myRigidbody;
+	private Vector3 baseScale;
 	public Transform parentHold;
 	public bool spawnBlock;
 	public bool destroyOnPortal;
@@ -111,11 +112,16 @@ public class FallingBreakable : CUMonoBehaviour, Spawnable
 		myTransform.position = spawnSpace.position;
 		myPosition = spawnSpace.position;
 		myTransform.rotation = spawnSpace.rotation;
-		// Multiplies scale, so it compounds with each respawn of the same object.
+		// The crate's own scale from its first spawn times the spawn space's, so it does not
+		// compound with each respawn of the same object.
+		if (baseScale == Vector3.zero)
+		{
+			baseScale = myTransform.localScale;
+		}
 		myTransform.localScale = new Vector3(
-			myTransform.localScale.x * spawnSpace.localScale.x,
-			myTransform.localScale.y * spawnSpace.localScale.y,
-			myTransform.localScale.z * spawnSpace.localScale.z
+			baseScale.x * spawnSpace.localScale.x,
+			baseScale.y * spawnSpace.localScale.y,
+			baseScale.z * spawnSpace.localScale.z
 		);
 		if (display != null) 
 		{
@@ -153,7 +159,10 @@ public class FallingBreakable : CUMonoBehaviour, Spawnable
 			SharedInfo.effectsMarket.SpawnAtPosition(myPosition, xlpodeEffect);
 			SharedInfo.debrisMarket.DebrisBurst(DebrisBurst.BurstType.WOOD_LARGE, myPosition);
 			SharedInfo.audioMarket.PlayEffect(myPosition, breakAudio);
-			attackable.HarvestAttack();
+			if (attackable != null)
+			{
+				attackable.HarvestAttack();
+			}
 			TurnOff();
 		}
 	}
