@@ -78,7 +78,7 @@ public class ReActivateMe : MonoBehaviour
         // inactive.
         if (doesResetPosition)
         {
-            if (SharedInfo.cameraFocus.OnScreen(resetPosition) && !myCollider.enabled)
+            if (SharedInfo.cameraFocus != null && SharedInfo.cameraFocus.OnScreen(resetPosition) && !myCollider.enabled)
                 SharedInfo.effectsMarket.SpawnAtPosition(resetPosition, effectType);
             myTransform.position = resetPosition;
             if (myRigidbody != null)
