@@ -213,9 +213,10 @@ public class PatrolScript : LevelDataBehavior
 			//The snap operation sends us back to the first node.
 			if (data.doesSnap)
 			{
-				// Reset calls ReachedPatrol again, so the goal, timers and patrolCount are set by
-				// that nested call before the lines below run.
+				// Reset calls ReachedPatrol again, which sets the goal, timers and patrolCount, so
+				// the lines below must not run a second time.
 				Reset(patrolPoints[0]);
+				return;
 			}
 			else if (data.doesLoop)
 			{
