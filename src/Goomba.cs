@@ -163,9 +163,9 @@ public class Goomba : LevelDataBehavior, RemoteTriggerReciever, Spawnable
 		isAwake = false;
 		
 		fallSpeed.y = -10;
-		// Captured before the log is reparented to holdLogParent.
-		holdRotation = holdLog.rotation;
 		holdLog.parent = holdLogParent;
+		// Captured under holdLogParent, as the local rotation SpawnInSpace restores.
+		holdRotation = holdLog.localRotation;
 		breakLogRender = new MeshRenderer[breakLogs.Length];
 		for (int i=0; i < breakLogs.Length; i++)
 		{
