@@ -161,8 +161,8 @@ public class Cannon : LevelDataBehavior {
 		targetPos = (startTargetPos-cannonSpawn.position).normalized;
 		// Projectile damage direction matches the ball velocity. It is only refreshed per shot
 		// when dynamicTarget is set.
-		projectileAggressor.attackPack.attackDir = myTransform.TransformDirection(targetPos*data.ballSpeed);
-		projectileDanger.attackPack.attackDir = myTransform.TransformDirection(targetPos*data.ballSpeed);
+		projectileAggressor.attackPack.attackDir = targetPos*data.ballSpeed;
+		projectileDanger.attackPack.attackDir = targetPos*data.ballSpeed;
 
 		if(projectileTrail != null){
 			projectileTrailRenderer = projectileTrail.GetComponent("TrailRenderer") as TrailRenderer;
