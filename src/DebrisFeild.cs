@@ -66,7 +66,7 @@ public class DebrisFeild : CUMonoBehaviour
 					activateMe[i].ReActivate();
 				}
 				roster[i].position = tmpVector;
-				SharedInfo.effectsMarket.SpawnAtPosition(tmpPos, Effect.EffectType.SMOKE_SMALL);
+				SharedInfo.effectsMarket.SpawnAtPosition(tmpVector, Effect.EffectType.SMOKE_SMALL);
 			}
 			roster[i].position = tmpVector;
 		}
