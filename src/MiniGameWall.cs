@@ -47,6 +47,7 @@ public class MiniGameWall : CUMonoBehaviour
 	{
 		HideAll();
 		respawn.Countdown(0.01f);
+		limited = new Vector3[2];
 		limitedCusror = 0;
 		
 		// Starts at 1 so a caller does not read zero before the first recount.
