@@ -31,6 +31,7 @@ public class CameraScrolling : CUMonoBehaviour, ActionCamera {
 	bool timeScale;
 	public bool waitForCamera;
 	float goalResolution;
+	float lastAspect;
 	bool lessThanCheck;
 	public Camera[] editAspect;
 	public Vector3 offsetVector;
@@ -60,7 +61,7 @@ public class CameraScrolling : CUMonoBehaviour, ActionCamera {
 	}
 	// Use this for initialization
 	void Start () {
-		goalResolution = 960f / 1440f;
+		lastAspect = goalResolution = 960f / 1440f;
 		ScreenWidthCheck();
 		SharedInfo.singleLight = GetComponentInChildren(typeof(Light)) as Light;
 		if (SharedInfo.singleLight != null)
@@ -108,7 +109,7 @@ public class CameraScrolling : CUMonoBehaviour, ActionCamera {
 	}
 	
 	public void ScreenWidthCheck() {
-		if (SharedInfo.mainCamera != null && goalResolution != SharedInfo.mainCamera.aspect) {
+		if (SharedInfo.mainCamera != null && lastAspect != SharedInfo.mainCamera.aspect) {
 			EditAspect();
 		}		
 	}
@@ -135,8 +136,8 @@ public class CameraScrolling : CUMonoBehaviour, ActionCamera {
 			}
 		}
 		// Storing the current aspect stops ScreenWidthCheck calling this again until the screen
-		// aspect changes.
-		goalResolution = SharedInfo.mainCamera.aspect;
+		// aspect changes; the goal stays 960:1440.
+		lastAspect = SharedInfo.mainCamera.aspect;
 	}
 	
 	public void LookDown() {
