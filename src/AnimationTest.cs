@@ -18,8 +18,8 @@ public class AnimationTest : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		clipIdx = 0;
-		clips = new string[animation.GetClipCount()];
-		loop = new bool[animation.GetClipCount()];
+		clips = new string[anim.GetClipCount()];
+		loop = new bool[anim.GetClipCount()];
 		foreach (AnimationState state in anim) {
 			clips[clipIdx] = state.name;
 			loop[clipIdx] = state.wrapMode == WrapMode.Loop;
