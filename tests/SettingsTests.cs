@@ -37,23 +37,10 @@ public class SettingsTests : Game
 		RateMe.CheckRateChances();
 		Assert.Equal(2, RateDialogs());
 		Assert.Equal(1, PlayerPrefs.GetInt("rateMeChances"));
-	}
 
-	[Fact]
-	public void RateMeAsksOnceTenDaysAfterInstallNotOnEveryLaterVisit()
-	{
-		Host.Build(delegate {
-			CustomBuildManager builds = Add<CustomBuildManager>("Builds");
-			builds.buildState = new CustomBuildState();
-			builds.buildState.saveState = new TextAsset(GoogleBuild);
-		});
-		Host.Frame(0.1f);
-		PlayerPrefs.SetInt("rateMeChances", 1);
-		PlayerPrefs.SetString("firstRun", System.DateTime.Now.AddDays(-11).ToString());
+		// That prompt clears the install date, so the visit after it does not ask again.
 		RateMe.CheckRateChances();
-		RateMe.CheckRateChances();
-		RateMe.CheckRateChances();
-		Assert.Equal(1, RateDialogs());
+		Assert.Equal(2, RateDialogs());
 	}
 
 	[Fact]

@@ -220,35 +220,15 @@ public class StoreTests : Game
 	}
 
 	[Fact]
-	public void AProductLineWithACommaInItsTextStillLetsTheStoreRead()
+	public void AProductTableWithACommaInItsTextAnEmptyFieldAndATrailingNewlineIsRead()
 	{
-		VirtualPurchaseItem wall = null;
-		Store(new TextAsset("Expansions.Costumes,400,Costumes,Wear,0,-\nMiniGame.AutoWall,300,Wall,Climb, jump and run,0,-"), delegate {
-			wall = Item("MiniGame.AutoWall", new Vector3(0, 3, 10));
+		VirtualPurchaseItem costumes = null, wall = null;
+		Store(new TextAsset("Expansions.Costumes,400,Costumes,Wear,0,\nMiniGame.AutoWall,300,Wall,Climb, jump and run,0,-\n"), delegate {
+			costumes = Item("Expansions.Costumes", new Vector3(0, 3, 10));
+			wall = Item("MiniGame.AutoWall", new Vector3(0, 6, 10));
 		});
 		manager.UpdateDisplay();
+		Assert.Equal("400", costumes.priceLabel.text);
 		Assert.Equal("300", wall.priceLabel.text);
-	}
-
-	[Fact]
-	public void AnEmptyFieldInTheFirstProductLineIsReadAsText()
-	{
-		VirtualPurchaseItem costumes = null;
-		Store(new TextAsset("Expansions.Costumes,400,Costumes,Wear,0,"), delegate {
-			costumes = Item("Expansions.Costumes", new Vector3(0, 3, 10));
-		});
-		manager.UpdateDisplay();
-		Assert.Equal("400", costumes.priceLabel.text);
-	}
-
-	[Fact]
-	public void AProductTableEndingInANewlineIsRead()
-	{
-		VirtualPurchaseItem costumes = null;
-		Store(new TextAsset("Expansions.Costumes,400,Costumes,Wear,0,-\n"), delegate {
-			costumes = Item("Expansions.Costumes", new Vector3(0, 3, 10));
-		});
-		manager.UpdateDisplay();
-		Assert.Equal("400", costumes.priceLabel.text);
 	}
 }
