@@ -14,9 +14,13 @@ public class CustomizationPopulateNotify : MonoBehaviour
         {
             myNotification = GetComponent<Notification>();
         }
+        Messenger.AddListener("customizationNotifies", PopulateNotifies);
+
     }
     void OnEnable()
     {
+        // Awake has already added it the first time, so it is removed first to stay registered once.
+        Messenger.RemoveListener("customizationNotifies", PopulateNotifies);
         Messenger.AddListener("customizationNotifies", PopulateNotifies);
     }
     void OnDisable()
