@@ -40,7 +40,6 @@ public class CustomBuildManager : MonoBehaviour, GenericAssetBundleListener
         if ((Application.platform == RuntimePlatform.OSXEditor) || (Application.platform == RuntimePlatform.WindowsEditor))
         {
             buildState.Read();
-            Messenger.Invoke("custombuild");
         }
         else
         {

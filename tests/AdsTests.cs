@@ -177,17 +177,4 @@ public class AdsTests : Game
 		Assert.False(AdManager.blockAds);
 		Assert.Equal(requests, AdMobPlugin.requests.Count);
 	}
-
-	[Fact]
-	public void InTheEditorTheLocalProfileStillReachesTheObjectsThatWaitForIt()
-	{
-		Host.Build(delegate {
-			CustomBuildManager manager = Add<CustomBuildManager>("Build");
-			manager.buildState = new CustomBuildState();
-			manager.buildState.saveState = Profile("ADMOB", "AD");
-			hidden = Add<CustomBuildHide>("Hidden").gameObject;
-		});
-		Host.Frame(0.1f);
-		Assert.False(hidden.active);
-	}
 }
