@@ -31,7 +31,6 @@ public class RateMe {
 	
 	public static bool CheckInstallDays()
 	{
-		string getDaysKey = PlayerPrefs.GetString("firstRun");
 		DateTime savedDate;
 		if(PlayerPrefs.GetString("firstRun").Length==0)
 		{

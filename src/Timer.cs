@@ -50,9 +50,9 @@ public struct Timer{
 		
 		// The overshoot test flips its sign to match the direction, so the same check works
 		// counting up or down.
-		int left = 1;
+		int sign = 1;
 		if (deltaRatio < 0)
-			left = -1;
+			sign = -1;
 		
 		//add to the timer, and check if time is up
 		
@@ -60,7 +60,7 @@ public struct Timer{
 		
 		isRunning = !(goal == current);
 		
-		if ((current*left) >= (goal*left)){
+		if ((current*sign) >= (goal*sign)){
 			current = goal;
 			if (!shouldReset)
 				End();
