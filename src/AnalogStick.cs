@@ -148,29 +148,29 @@ public class AnalogStick : JumpController
 			}
 		}
 
-		foreach (GenericTouch eye in SharedInfo.interaction.touchDictionary.Values) {
-			if (eye.phase == TouchPhase.Began) {
+		foreach (GenericTouch touch in SharedInfo.interaction.touchDictionary.Values) {
+			if (touch.phase == TouchPhase.Began) {
 				// A second finger only counts toward touchCount; the first finger keeps control.
 				if (fingerId != -1) {
 					touchCount ++;
 					continue;
 				}
-				fingerId = eye.fingerId;
+				fingerId = touch.fingerId;
 				
 				touchCount ++;
 				
 				if (touchAnywhere && !isDragging) {
-					analogCenter = eye.position;
+					analogCenter = touch.position;
 				}
-			} else if (eye.phase == TouchPhase.Moved) {
-				if (fingerId == eye.fingerId) {
-					if (isDragging || (eye.position - analogCenter).magnitude < radius) {
-						setNewDrag (eye.position);
+			} else if (touch.phase == TouchPhase.Moved) {
+				if (fingerId == touch.fingerId) {
+					if (isDragging || (touch.position - analogCenter).magnitude < radius) {
+						setNewDrag (touch.position);
 					}
 				}
-			} else if (eye.phase == TouchPhase.Ended || eye.phase == TouchPhase.Canceled) {
-				if (fingerId == eye.fingerId && !ignoreNext) {
-					setNewDrag (eye.position);
+			} else if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) {
+				if (fingerId == touch.fingerId && !ignoreNext) {
+					setNewDrag (touch.position);
 				
 					isRipe = true;
 					// After one release the stick sleeps until Reset, so only one launch is made
@@ -178,7 +178,7 @@ public class AnalogStick : JumpController
 					isAsleep = true;
 					isDragging = false;
 					fingerId = -1;
-				} else if (fingerId == eye.fingerId && ignoreNext) {
+				} else if (fingerId == touch.fingerId && ignoreNext) {
 					ignoreNext = false;
 					isDragging = false;
 					fingerId = -1;
