@@ -120,10 +120,10 @@ public class PointControl : JumpController
         // 20% horizontally for default or right grip, only pull-back locks and does not begin
         // aiming.
         if (!this.isDragging && SharedInfo.mainPlayerController.isGrip &&
-            ((newDrag - this.analogCenter).magnitude/ (float) Screen.width < 0.3f ||
+            ((newDrag - this.analogCenter).magnitude/ Screen.width < 0.3f ||
              (((int)SharedInfo.mainPlayerController.gripType == 0 ||
                SharedInfo.mainPlayerController.gripType == GripType.RIGHT) &&
-              Mathf.Abs(newDrag.x - this.analogCenter.x)/ (float) Screen.width < 0.2f)))
+              Mathf.Abs(newDrag.x - this.analogCenter.x)/ Screen.width < 0.2f)))
         {
             SharedInfo.mainPlayerController.PullBackLock();
         }
@@ -178,7 +178,7 @@ public class PointControl : JumpController
     {
         // Touches in the top tenth of the screen never count as a recovery tap.
         if (SharedInfo.interaction.touchDictionary.Count == 0 ||
-            SharedInfo.interaction.firstTouch.position.y > (float) Screen.height*0.9f)
+            SharedInfo.interaction.firstTouch.position.y > Screen.height*0.9f)
         {
             return false;
         }
@@ -234,7 +234,7 @@ public class PointControl : JumpController
                     // The center is recomputed from the player's current world position each time
                     // a touch begins.
                     this.analogCenter =
-                        (Vector2)SharedInfo.mainCamera.WorldToScreenPoint(SharedInfo.mainPlayer);
+                        SharedInfo.mainCamera.WorldToScreenPoint(SharedInfo.mainPlayer);
                     this.setNewDrag(current.position);
                 }
             }
