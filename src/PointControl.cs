@@ -117,11 +117,11 @@ public class PointControl : JumpController
     private void setNewDrag(Vector2 newDrag)
     {
         // While gripping, a drag that starts within 30% of screen width of the center, or within
-        // 20% horizontally for default or right grip, only pull-back locks and does not begin
+        // 20% horizontally for left or right grip, only pull-back locks and does not begin
         // aiming.
         if (!this.isDragging && SharedInfo.mainPlayerController.isGrip &&
             ((newDrag - this.analogCenter).magnitude/ Screen.width < 0.3f ||
-             (((int)SharedInfo.mainPlayerController.gripType == 0 ||
+             ((SharedInfo.mainPlayerController.gripType == GripType.LEFT ||
                SharedInfo.mainPlayerController.gripType == GripType.RIGHT) &&
               Mathf.Abs(newDrag.x - this.analogCenter.x)/ Screen.width < 0.2f)))
         {
@@ -299,7 +299,7 @@ public class PointControl : JumpController
             return true;
         }
         else if (SharedInfo.mainPlayerController.gripType == GripType.RIGHT ||
-                 (int)SharedInfo.mainPlayerController.gripType == 0)
+                 SharedInfo.mainPlayerController.gripType == GripType.LEFT)
         {
             return true;
         }
