@@ -77,8 +77,8 @@ public class Customization : MonoBehaviour, CatalogListener
         {
             Debug.Log(name + " catalogs " + catIdx);
             // Missing keys read as 0, so a first run selects page 0, item 0.
-            state.index[catIdx].page = (int)PlayerPrefs.GetInt(catalogs[catIdx].name + ".page");
-            state.index[catIdx].item = (int)PlayerPrefs.GetInt(catalogs[catIdx].name + ".item");
+            state.index[catIdx].page = PlayerPrefs.GetInt(catalogs[catIdx].name + ".page");
+            state.index[catIdx].item = PlayerPrefs.GetInt(catalogs[catIdx].name + ".item");
         }
         Reset();
     }
