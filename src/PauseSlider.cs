@@ -51,8 +51,7 @@ public class PauseSlider : CUMonoBehaviour, UserInterfaceListener {
 	}
 
 	public void TurnOnPauseMenu(){
-		bool isOn = true;
-		menu.Show(isOn);
+		menu.Show(true);
 	}
 
 	public void Show(bool show){
