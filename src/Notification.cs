@@ -141,9 +141,9 @@ public class Notification : MonoBehaviour {
 	
 	void LoadPreference()
 	{
-		int ii = PlayerPrefs.GetInt(notificationPrefix.ToString()+"."+notificationName );
+		int turnedOff = PlayerPrefs.GetInt(notificationPrefix.ToString()+"."+notificationName );
 		// A missing key reads as 0, so an item that was never seen starts lit.
-		myState = ii!=1 ? true : false ;
+		myState = turnedOff!=1 ? true : false ;
 	}	
 	
 	// For turning off novelties for the sort by novelty item list
