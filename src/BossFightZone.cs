@@ -163,12 +163,12 @@ public class BossFightZone : CUMonoBehaviour
 				if (riderTransform.localPosition.z > 15f)
 				{
 					riderRenderer.active = false;
-					Vector3 position_1 = riderTransform.position;
-					SharedInfo.debrisMarket.DebrisBurst(DebrisBurst.BurstType.WOOD_LARGE, position_1);
-					SharedInfo.debrisMarket.DebrisBurst(DebrisBurst.BurstType.WOOD, position_1);
-					SharedInfo.debrisMarket.DebrisBurst(DebrisBurst.BurstType.ROBOT, position_1);
-					deathEffect.SpawnInSpace(position_1);
-					SharedInfo.audioMarket.PlayEffect(position_1, AudioEffect.AudioEffectType.THUD);
+					Vector3 riderPosition = riderTransform.position;
+					SharedInfo.debrisMarket.DebrisBurst(DebrisBurst.BurstType.WOOD_LARGE, riderPosition);
+					SharedInfo.debrisMarket.DebrisBurst(DebrisBurst.BurstType.WOOD, riderPosition);
+					SharedInfo.debrisMarket.DebrisBurst(DebrisBurst.BurstType.ROBOT, riderPosition);
+					deathEffect.SpawnInSpace(riderPosition);
+					SharedInfo.audioMarket.PlayEffect(riderPosition, AudioEffect.AudioEffectType.THUD);
 					LoadingFader.GetFader().LoadStart(5);
 				}
 			}
