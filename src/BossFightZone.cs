@@ -207,7 +207,7 @@ public class BossFightZone : CUMonoBehaviour
 					{
 						SharedInfo.debrisMarket.CreateDebris(position, new Vector3(0, 10, 30), new Vector3(100, 100, 100), riderTransform, false);
 						state = BossState.DEAD;
-						audioFX.PlayAudioIndex(2);
+						audioFX.PlayAudioIndex((int)BossAudio.DEATH);
 						SharedInfo.tintManager.Death();
 						noticeObject.SetActiveRecursively(false);
 						SharedInfo.centralUpdate.SetTimeScale(0.3f, name + " state == BossFightZone.BossState.RIDER_FALL");
@@ -220,7 +220,7 @@ public class BossFightZone : CUMonoBehaviour
 					}
 					else
 					{
-						audioFX.PlayAudioIndex(1);
+						audioFX.PlayAudioIndex((int)BossAudio.HIT);
 						if (riderAttack.attackPack.attackType == AttackPack.AttackType.AREA)
 						{
 							if (riderAttack.attackPack.attackerPosition.x < batTransform.position.x)
@@ -391,9 +391,9 @@ public class BossFightZone : CUMonoBehaviour
 				tmpVector = riderTransform.position;
 				tmpVector.y -= 8 * dt;
 				riderTransform.Rotate(new Vector3(dt*60, dt*60, dt*60));
-				if (!audioFX.IsPlayingIndex(3))
+				if (!audioFX.IsPlayingIndex((int)BossAudio.FALL))
 				{
-					audioFX.PlayAudioIndex(3);
+					audioFX.PlayAudioIndex((int)BossAudio.FALL);
 				}
 			}
 			else if (state == BossState.ATTACK_CENTER) 
@@ -441,7 +441,7 @@ public class BossFightZone : CUMonoBehaviour
 			{
 				SharedInfo.debrisMarket.CreateDebris(riderTransform.position, new Vector3(0, 10, 30), new Vector3(100, 100, 100), riderTransform, false);
 				state = BossState.DEAD;
-				audioFX.PlayAudioIndex(2);
+				audioFX.PlayAudioIndex((int)BossAudio.DEATH);
 				SharedInfo.tintManager.Death();
 				noticeObject.SetActiveRecursively(false);
 				SharedInfo.centralUpdate.SetTimeScale(0.3f, name + " riderTransform.localPosition.y < 0");
