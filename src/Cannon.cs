@@ -247,12 +247,12 @@ public class Cannon : LevelDataBehavior {
 					// band currentAngle stays, so delta stays measured from the last applied aim.
 					if(!(vertical.angle < 320 && vertical.angle > 80)){
 						// delta is in degrees; this converts it to radians.
-						aimVertical.RotateAround (vertical.rotateAxis, (float)vertical.delta/180f*Mathf.PI);
+						aimVertical.RotateAround (vertical.rotateAxis, vertical.delta/180f*Mathf.PI);
 						vertical.currentAngle = vertical.angle;
 					}
 				}
 				if(horizontal.delta != 0 && aimHorizontal != null){
-					aimHorizontal.RotateAroundLocal (horizontal.rotateAxis, (float)horizontal.delta/180f*Mathf.PI);
+					aimHorizontal.RotateAroundLocal (horizontal.rotateAxis, horizontal.delta/180f*Mathf.PI);
 					horizontal.currentAngle = horizontal.angle;
 				}
 				needsRotate = false;
