@@ -245,10 +245,10 @@ public class Propeller : CUMonoBehaviour, RemoteTriggerReciever,Spawnable
 		//Allows us to rise when RISE is the mode.
 		if (mode == PropellerMode.RISE)
 		{
-			Vector3 riseVel = myTransform.position;
+			Vector3 risePosition = myTransform.position;
 			// riseSpeed 5 at 60 frames per second lifts about 0.083 per frame.
-			riseVel.y += dt * riseSpeed;
-			myTransform.position = riseVel;
+			risePosition.y += dt * riseSpeed;
+			myTransform.position = risePosition;
 		}
 	}
 	
