@@ -133,12 +133,12 @@ public class NinjaController : CUMonoBehaviour, Attacker
         SharedInfo.mainPlayer = myTransform.position;
 
         // Registers the pause callback, which OnDisable removes.
-        Messenger<bool>.AddListener("pause", new Callback<bool>(Pause));
+        Messenger<bool>.AddListener("pause", Pause);
 	}
 
     void OnDisable()
     {
-        Messenger<bool>.RemoveListener("pause", new Callback<bool>(Pause));
+        Messenger<bool>.RemoveListener("pause", Pause);
     }
 
     private void StartGame()

@@ -69,12 +69,12 @@ public class PointControl : JumpController
     private void Start()
     {
         SharedInfo.stickControl = this;
-        Messenger<bool>.AddListener("pause", new Callback<bool>(this.Pause));
+        Messenger<bool>.AddListener("pause", this.Pause);
     }
 
     private void OnDisable()
     {
-        Messenger<bool>.RemoveListener("pause", new Callback<bool>(this.Pause));
+        Messenger<bool>.RemoveListener("pause", this.Pause);
     }
 
     public void Pause(bool pause)
